@@ -5,6 +5,7 @@ using System.IO;
 using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
+using NotifyIcon = Microsoft.WindowsCE.Forms.NotifyIcon;
 
 namespace EasySetOwner {
     /// <summary>

@@ -117,8 +117,8 @@ namespace EasySetOwner
 					//для красоты
 					Array.Sort(dirs);
 					Array.Sort(fls);
-					// For the root, path is cleared so the replacement below strips just the
-					// leading backslash, as in "\a.exe" becoming "a.exe".
+					// Each node is named by the entry's own name, as in "\Temp\a.exe" (or
+					// "\Temp/a.exe" under Mono) becoming "a.exe".
 					if(path == @"\"){
 						path="";
 					}
@@ -134,7 +134,7 @@ namespace EasySetOwner
 							{						
 								int r = fls[i].LastIndexOf('.');
 								if(r>0 && fls[i].Remove(0,r+1).ToLower()==fileFilter[c]){
-									nd.Nodes.Add(fls[i].Replace(path+"\\", ""));
+									nd.Nodes.Add(Path.GetFileName(fls[i]));
 									//Это картнка для файла
 									nd.Nodes[nd.Nodes.Count-1].ImageIndex = 2;
 									nd.Nodes[nd.Nodes.Count-1].SelectedImageIndex = 2;
@@ -143,7 +143,7 @@ namespace EasySetOwner
 						}
 						else
 						{
-									nd.Nodes.Add(fls[i].Replace(path+"\\", ""));
+									nd.Nodes.Add(Path.GetFileName(fls[i]));
 									//Это картнка для файла
 									nd.Nodes[nd.Nodes.Count-1].ImageIndex = 2;
 									nd.Nodes[nd.Nodes.Count-1].SelectedImageIndex = 2;
@@ -153,7 +153,7 @@ namespace EasySetOwner
 					// Files go in before folders; folders use image 0, and image 1 shows through
 					// the tree's SelectedImageIndex.
 					for(int i=0;i<dirs.Length;i++){
-						nd.Nodes.Add(dirs[i].Replace(path+"\\", ""));
+						nd.Nodes.Add(Path.GetFileName(dirs[i]));
 						//Это катринка для папки
 						nd.Nodes[nd.Nodes.Count-1].ImageIndex = 0;
 

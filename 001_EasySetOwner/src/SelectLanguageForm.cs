@@ -5,7 +5,7 @@ using System.IO;
 
 namespace EasySetOwner
 {
-	public class SelectLanguageForm : System.Windows.Forms.Form
+	public partial class SelectLanguageForm : System.Windows.Forms.Form
 	{
 
 		private System.Windows.Forms.ComboBox comboBox;

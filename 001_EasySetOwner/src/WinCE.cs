@@ -7,14 +7,14 @@ namespace EasySetOwner
 	/// <summary>
 	/// Helper Class.
 	/// </summary>
-	public sealed class WinCE
+	public sealed partial class WinCE
 	{
 		/// <summary>
 		/// Returns nonzero on success, with the new process and thread handles and ids in
 		/// lppiProcInfo.
 		/// </summary>
 		[DllImport("Coredll.dll", CharSet=CharSet.Auto)] 
-		public static  extern int  CreateProcess(string ProgName, string CmdLine, object N1, object N2, object N3, uint fdwCreate, object N4, object N5, object N6, ref PROCESS_INFORMATION lppiProcInfo);
+		public static  extern int  CreateProcess(string ProgName, string CmdLine, [MarshalAs(UnmanagedType.AsAny)] object N1, [MarshalAs(UnmanagedType.AsAny)] object N2, [MarshalAs(UnmanagedType.AsAny)] object N3, uint fdwCreate, [MarshalAs(UnmanagedType.AsAny)] object N4, [MarshalAs(UnmanagedType.AsAny)] object N5, [MarshalAs(UnmanagedType.AsAny)] object N6, ref PROCESS_INFORMATION lppiProcInfo);
 
 		[DllImport("Coredll.dll", CharSet=CharSet.Auto)] 
 		public static  extern uint   WaitForSingleObject(IntPtr hHandle, uint  dwMilliseconds);
@@ -30,7 +30,7 @@ namespace EasySetOwner
 		/// of bytes written.
 		/// </summary>
 		[DllImport("Coredll.dll", CharSet=CharSet.Auto)]
-		public static  extern int RegQueryValueEx( uint hKey, string name, object NULL, out uint type, byte[] p_data, ref uint size_of_data);
+		public static  extern int RegQueryValueEx( uint hKey, string name, [MarshalAs(UnmanagedType.AsAny)] object NULL, out uint type, byte[] p_data, ref uint size_of_data);
 
 		[DllImport("Coredll.dll", CharSet=CharSet.Auto)]
 		public static extern int RegCloseKey(uint hKey);
@@ -41,7 +41,7 @@ namespace EasySetOwner
         [DllImport("Coredll.dll", CharSet=CharSet.Auto)]
         public static extern bool SHCreateShortcut(string szShortcut, string szTarget);
 
-        [DllImport("Coredll.dll", CharSet=CharSet.Auto)]
+        [DllImport("Coredll.dll", CharSet=CharSet.Unicode)]
         public static extern bool SHGetShortcutTarget(string szShortcut, string szTarget, int cbMax);
 
         [DllImportAttribute("Coredll.dll", CharSet = CharSet.Auto)]
@@ -53,6 +53,8 @@ namespace EasySetOwner
 		[DllImport("coredll.dll", CharSet=CharSet.Auto)]
 		public static extern void Sleep( uint dwMilliseconds);
 
+
+		public const uint IMAGE_ICON = 1;
 
 		/// <summary>
 		/// Field order and types must match the native PROCESS_INFORMATION layout, because

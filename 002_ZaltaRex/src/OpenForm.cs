@@ -179,7 +179,7 @@ namespace ZaltaRex
 										int pos = filenames[i].LastIndexOf('.');
 										if ((pos>0) && (filenames[i].Remove(0, pos+1).ToLower() == filesExt[j]))
 										{
-											tn.Nodes.Add(filenames[i].Replace(fullpath+"\\", ""));
+											tn.Nodes.Add(System.IO.Path.GetFileName(filenames[i]));
 											tn.Nodes[tn.Nodes.Count-1].ImageIndex = 2;
 											tn.Nodes[tn.Nodes.Count-1].SelectedImageIndex = 2;
 										}
@@ -187,7 +187,7 @@ namespace ZaltaRex
 								}
 								else
 								{
-									tn.Nodes.Add(filenames[i].Replace(fullpath+"\\", ""));
+									tn.Nodes.Add(System.IO.Path.GetFileName(filenames[i]));
 									tn.Nodes[tn.Nodes.Count-1].ImageIndex = 2;
 									tn.Nodes[tn.Nodes.Count-1].SelectedImageIndex = 2;
 								}
@@ -196,7 +196,7 @@ namespace ZaltaRex
 
 							for (int i=0; i<subdir.Length;i++)
 							{
-								tn.Nodes.Add(subdir[i].Replace(fullpath+"\\", ""));
+								tn.Nodes.Add(System.IO.Path.GetFileName(subdir[i]));
 								tn.Nodes[tn.Nodes.Count-1].ImageIndex = 0;
 							}
 							tw.EndUpdate();

@@ -1,0 +1,231 @@
+using System;
+using System.Collections.Concurrent;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace EasySetOwner.Tests
+{
+	/// <summary>
+	/// Drives forms, message boxes and popup menus as a user would: the test's body runs on the one
+	/// thread that owns every form, and each step waits on a second thread until its window is
+	/// open, then acts on the UI thread while the program's own modal loops run.
+	/// </summary>
+	public static class Ui
+	{
+		public class Step
+		{
+			public Func<bool> Ready;
+			public Action Act;
+		}
+
+		const BindingFlags Any = BindingFlags.Instance | BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public;
+		static readonly BlockingCollection<Action> work = new BlockingCollection<Action>();
+		static Control invoker;
+
+		static void Start()
+		{
+			lock (work)
+			{
+				if (invoker != null)
+					return;
+				Thread thread = new Thread(() => { foreach (Action action in work.GetConsumingEnumerable()) action(); });
+				thread.IsBackground = true;
+				thread.SetApartmentState(ApartmentState.STA);
+				thread.Start();
+				OnUiThread(() => { Control control = new Control(); control.CreateControl(); invoker = control; });
+			}
+		}
+
+		static void OnUiThread(Action action)
+		{
+			Exception error = null;
+			using (ManualResetEventSlim done = new ManualResetEventSlim())
+			{
+				work.Add(() => { try { action(); } catch (Exception e) { error = e; } finally { done.Set(); } });
+				done.Wait();
+			}
+			if (error != null)
+				throw new Exception(error.Message, error);
+		}
+
+		/// <summary>Runs body with the steps taken in order; fails when a step is not reached.</summary>
+		public static void Run(Action body, params Step[] steps)
+		{
+			Start();
+			string failure = null;
+			bool bodyDone = false;
+			Thread driver = new Thread(() =>
+			{
+				for (int i = 0; i < steps.Length && failure == null; i++)
+				{
+					bool started = false;
+					DateTime deadline = DateTime.Now.AddSeconds(20);
+					while (!started && failure == null)
+					{
+						if (DateTime.Now > deadline || bodyDone)
+							failure = "step " + (i + 1) + " of " + steps.Length + " was not reached";
+						Step step = steps[i];
+						invoker.BeginInvoke((MethodInvoker)delegate
+						{
+							if (!started && failure == null && step.Ready())
+							{
+								started = true;
+								step.Act();
+							}
+						});
+						Thread.Sleep(150);
+					}
+				}
+				while (failure != null && !bodyDone)
+				{
+					invoker.BeginInvoke((MethodInvoker)CloseAll);
+					Thread.Sleep(300);
+				}
+			});
+			driver.IsBackground = true;
+			driver.Start();
+			try
+			{
+				OnUiThread(body);
+			}
+			finally
+			{
+				bodyDone = true;
+				driver.Join();
+			}
+			Assert.True(failure == null, failure);
+		}
+
+		static void CloseAll()
+		{
+			ContextMenu menu = OpenMenu();
+			if (menu != null)
+				Call(Get(menu, "tracker"), "Deactivate");
+			foreach (Form form in Application.OpenForms.Cast<Form>().ToArray())
+			{
+				form.DialogResult = DialogResult.Cancel;
+				form.Dispose();
+			}
+			Application.Exit();
+		}
+
+		public static Step When(Func<bool> ready, Action act)
+		{
+			return new Step { Ready = ready, Act = act };
+		}
+
+		public static T Shown<T>() where T : Form
+		{
+			return Application.OpenForms.OfType<T>().LastOrDefault(f => f.Visible);
+		}
+
+		public static Step On<T>(Action<T> act) where T : Form
+		{
+			return When(() => Shown<T>() != null, () => act(Shown<T>()));
+		}
+
+		static Form MessageForm()
+		{
+			return Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && f.GetType().Name == "MessageBoxForm");
+		}
+
+		/// <summary>Waits for a message box, hands its text to check, and answers it.</summary>
+		public static Step OnMessage(Action<string> check, DialogResult answer = DialogResult.OK)
+		{
+			return When(() => MessageForm() != null, () =>
+			{
+				Form box = MessageForm();
+				string text = (string)Get(box, "msgbox_text");
+				box.DialogResult = answer;
+				check(text);
+			});
+		}
+
+		public static Step Message(string expected, DialogResult answer = DialogResult.OK)
+		{
+			return OnMessage(text => Assert.Equal(expected, text), answer);
+		}
+
+		/// <summary>The popup menu now open: the menu field of the form that holds the grab.</summary>
+		public static ContextMenu OpenMenu()
+		{
+			Type x11 = typeof(Form).Assembly.GetType("System.Windows.Forms.XplatUIX11");
+			object grab = x11.GetField("Grab", Any).GetValue(null);
+			Control owner = Control.FromHandle((IntPtr)Get(grab, "Hwnd"));
+			if (owner == null)
+				return null;
+			ContextMenu menu = owner.GetType().GetFields(Any).Where(f => f.FieldType == typeof(ContextMenu))
+				.Select(f => (ContextMenu)f.GetValue(owner)).FirstOrDefault();
+			return menu != null && Get(menu, "Wnd") != null ? menu : null;
+		}
+
+		/// <summary>Waits for the popup menu, lets check see it, and clicks the item at path.</summary>
+		public static Step OnMenu(Action<ContextMenu> check, params string[] path)
+		{
+			return When(() => OpenMenu() != null, () =>
+			{
+				ContextMenu menu = OpenMenu();
+				check(menu);
+				Menu parent = menu;
+				MenuItem item = null;
+				foreach (string text in path)
+				{
+					item = parent.MenuItems.Cast<MenuItem>().First(m => m.Text == text);
+					if (item.MenuItems.Count > 0)
+						parent = item;
+				}
+				Call(Get(menu, "tracker"), "ExecFocusedItem", item.Parent, item);
+			});
+		}
+
+		public static Step Menu(params string[] path)
+		{
+			return OnMenu(menu => { }, path);
+		}
+
+		public static object Get(object target, string field)
+		{
+			for (Type type = target.GetType(); type != null; type = type.BaseType)
+			{
+				FieldInfo info = type.GetField(field, Any);
+				if (info != null)
+					return info.GetValue(target);
+			}
+			throw new MissingFieldException(target.GetType().Name, field);
+		}
+
+		public static object Call(object target, string method, params object[] args)
+		{
+			return target.GetType().GetMethod(method, Any).Invoke(target, args);
+		}
+
+		/// <summary>The control of form whose Text is text, at any depth.</summary>
+		public static T Find<T>(Control parent, string text) where T : Control
+		{
+			foreach (Control child in parent.Controls)
+			{
+				if (child is T && child.Text == text)
+					return (T)child;
+				T found = Find<T>(child, text);
+				if (found != null)
+					return found;
+			}
+			return null;
+		}
+
+		public static void Press(Control parent, string text)
+		{
+			Find<Button>(parent, text).PerformClick();
+		}
+
+		public static void MenuClick(Form form, string text)
+		{
+			form.Menu.MenuItems.Cast<MenuItem>().First(m => m.Text == text).PerformClick();
+		}
+	}
+}
