@@ -13,6 +13,8 @@ namespace EasySetOwner
 	{
 		
 		private bool justRun = true;
+		// Set by Exit, so that the Closing that Application.Exit raises is let through.
+		private bool exitPicked = false;
 	
 		public PopupForm() : base("PopupForm")
 		{
@@ -108,8 +110,9 @@ namespace EasySetOwner
 
 		private void PopupForm_Closing(object sender, System.ComponentModel.CancelEventArgs e)
 		{
-			// Closing is always cancelled, so the form only ends through Application.Exit.
-			e.Cancel = true;
+			// Closing is cancelled unless Exit was picked, so the form only ends through
+			// Application.Exit.
+			e.Cancel = !exitPicked;
 		}
 
 		private void NoVisibleForm_Load(object sender, EventArgs e)
@@ -135,6 +138,7 @@ namespace EasySetOwner
 
 		private void menuItemExit_Click(object sender, EventArgs e)
 		{
+			exitPicked = true;
 			Application.Exit();
 		}
 

@@ -31,11 +31,7 @@ namespace EasySetOwner.Tests
 			WriteRecord(Alex);
 
 			Global.applicationPath = Folder;
-			Global.config = null;
-			typeof(Logger).GetField("instance", Statics).SetValue(null, null);
-			typeof(XMLModel).GetField("instance", Statics).SetValue(null, null);
-			typeof(OwnerChangeService).GetField("instance", Statics).SetValue(null,
-				Activator.CreateInstance(typeof(OwnerChangeService), true));
+			Reset();
 			if (config)
 			{
 				ConfigBean bean = new ConfigBean();
@@ -103,8 +99,20 @@ namespace EasySetOwner.Tests
 			return File.ReadAllText(Path.Combine(Folder, "eso.log"));
 		}
 
-		public static void RunMain()
+		/// <summary>What a new start of the program finds: no log, model or owner read yet.</summary>
+		void Reset()
 		{
+			Global.config = null;
+			typeof(Logger).GetField("instance", Statics).SetValue(null, null);
+			typeof(XMLModel).GetField("instance", Statics).SetValue(null, null);
+			typeof(OwnerChangeService).GetField("instance", Statics).SetValue(null,
+				Activator.CreateInstance(typeof(OwnerChangeService), true));
+		}
+
+		/// <summary>Starts the program as its users do, through MainClass.Main.</summary>
+		public void Start()
+		{
+			Reset();
 			typeof(MainClass).GetMethod("Main", Statics).Invoke(null, new object[] { new string[0] });
 		}
 
@@ -117,7 +125,7 @@ namespace EasySetOwner.Tests
 		public void Dispose()
 		{
 			WaitForRestore();
-			Directory.Delete(Folder, true);
+			File.Copy(Path.Combine(Folder, "eso.log"), "/tmp/last-" + Path.GetFileName(Folder) + ".log"); Directory.Delete(Folder, true);
 		}
 	}
 }

@@ -1,5 +1,6 @@
 using System;
-using System.Collections.Concurrent;
+using System.Diagnostics;
+using System.Drawing;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
@@ -24,39 +25,11 @@ namespace EasySetOwner.Tests
 		}
 
 		const BindingFlags Any = BindingFlags.Instance | BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public;
-		static readonly BlockingCollection<Action> work = new BlockingCollection<Action>();
 		static Control invoker;
-
-		static void Start()
-		{
-			lock (work)
-			{
-				if (invoker != null)
-					return;
-				Thread thread = new Thread(() => { foreach (Action action in work.GetConsumingEnumerable()) action(); });
-				thread.IsBackground = true;
-				thread.SetApartmentState(ApartmentState.STA);
-				thread.Start();
-				OnUiThread(() => { Control control = new Control(); control.CreateControl(); invoker = control; });
-			}
-		}
-
-		static void OnUiThread(Action action)
-		{
-			Exception error = null;
-			using (ManualResetEventSlim done = new ManualResetEventSlim())
-			{
-				work.Add(() => { try { action(); } catch (Exception e) { error = e; } finally { done.Set(); } });
-				done.Wait();
-			}
-			if (error != null)
-				throw new Exception(error.Message, error);
-		}
 
 		/// <summary>Runs body with the steps taken in order; fails when a step is not reached.</summary>
 		public static void Run(Action body, params Step[] steps)
 		{
-			Start();
 			string failure = null;
 			bool bodyDone = false;
 			Thread driver = new Thread(() =>
@@ -88,16 +61,40 @@ namespace EasySetOwner.Tests
 				}
 			});
 			driver.IsBackground = true;
-			driver.Start();
-			try
+			Exception error = null;
+			using (ManualResetEventSlim ready = new ManualResetEventSlim())
 			{
-				OnUiThread(body);
+				Thread ui = new Thread(() =>
+				{
+					invoker = new Control();
+					invoker.CreateControl();
+					ready.Set();
+					try
+					{
+						body();
+						// The quit that the program's Application.Exit posts comes back through
+						// the X server; taken here, it ends no later test's loop.
+						for (int i = 0; i < 10; i++)
+						{
+							Thread.Sleep(30);
+							Application.DoEvents();
+						}
+					}
+					catch (Exception e)
+					{
+						error = e;
+					}
+				});
+				ui.SetApartmentState(ApartmentState.STA);
+				ui.Start();
+				ready.Wait();
+				driver.Start();
+				ui.Join();
 			}
-			finally
-			{
-				bodyDone = true;
-				driver.Join();
-			}
+			bodyDone = true;
+			driver.Join();
+			if (error != null)
+				throw new Exception(error.Message, error);
 			Assert.True(failure == null, failure);
 		}
 
@@ -164,7 +161,8 @@ namespace EasySetOwner.Tests
 			return menu != null && Get(menu, "Wnd") != null ? menu : null;
 		}
 
-		/// <summary>Waits for the popup menu, lets check see it, and clicks the item at path.</summary>
+		/// <summary>Waits for the popup menu, lets check see it, and picks the item at path through
+		/// the menu's tracker, as a click on it does.</summary>
 		public static Step OnMenu(Action<ContextMenu> check, params string[] path)
 		{
 			return When(() => OpenMenu() != null, () =>
@@ -180,6 +178,21 @@ namespace EasySetOwner.Tests
 						parent = item;
 				}
 				Call(Get(menu, "tracker"), "ExecFocusedItem", item.Parent, item);
+			});
+		}
+
+		/// <summary>Clicks a top-level item of the popup menu with the mouse (xdotool): where the
+		/// menu runs inside Application.Run, its loop must end before the handler runs.</summary>
+		public static Step Click(string text)
+		{
+			return When(() => OpenMenu() != null, () =>
+			{
+				ContextMenu menu = OpenMenu();
+				MenuItem item = menu.MenuItems.Cast<MenuItem>().First(m => m.Text == text);
+				Rectangle bounds = (Rectangle)Get(item, "bounds");
+				Point window = ((Control)Get(menu, "Wnd")).Location;
+				Process.Start("xdotool", "mousemove 0 0 sleep 0.2 mousemove " + (window.X + bounds.X + bounds.Width / 2) + " "
+					+ (window.Y + bounds.Y + bounds.Height / 2) + " click 1");
 			});
 		}
 
