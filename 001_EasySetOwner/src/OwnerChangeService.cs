@@ -153,6 +153,7 @@ namespace EasySetOwner
 				return false;
 			}
 			WinCE.RegCloseKey(keyHandle);
+			currentOwner = startupOwner;
 			
 			return true;
 		}

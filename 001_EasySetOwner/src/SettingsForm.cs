@@ -568,6 +568,7 @@ namespace EasySetOwner
 				ConfigBean cb = new ConfigBean();
 				cb.Language = Global.config.Language;
 				cb.IsInTray = checkBox1.Checked;
+				cb.LogOn = Global.config.LogOn;
 				XMLModel.getInstance().saveConfig(cb);
 				Enabled = true;	
 				if (checkBox1.Checked != Global.config.IsInTray)

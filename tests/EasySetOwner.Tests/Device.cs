@@ -125,7 +125,7 @@ namespace EasySetOwner.Tests
 		public void Dispose()
 		{
 			WaitForRestore();
-			File.Copy(Path.Combine(Folder, "eso.log"), "/tmp/last-" + Path.GetFileName(Folder) + ".log"); Directory.Delete(Folder, true);
+			Directory.Delete(Folder, true);
 		}
 	}
 }

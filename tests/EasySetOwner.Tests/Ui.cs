@@ -48,7 +48,14 @@ namespace EasySetOwner.Tests
 							if (!started && failure == null && step.Ready())
 							{
 								started = true;
-								step.Act();
+								try
+								{
+									step.Act();
+								}
+								catch (Exception e)
+								{
+									failure = "step " + (i + 1) + ": " + (e.InnerException ?? e).Message;
+								}
 							}
 						});
 						Thread.Sleep(150);
@@ -234,6 +241,12 @@ namespace EasySetOwner.Tests
 		public static void Press(Control parent, string text)
 		{
 			Find<Button>(parent, text).PerformClick();
+		}
+
+		/// <summary>A tap on a check box or radio button.</summary>
+		public static void Tap(Control box)
+		{
+			typeof(Control).GetMethod("OnClick", Any).Invoke(box, new object[] { EventArgs.Empty });
 		}
 
 		public static void MenuClick(Form form, string text)

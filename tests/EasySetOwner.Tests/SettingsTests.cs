@@ -1,0 +1,112 @@
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using System.Xml;
+using EasySetOwner;
+using Xunit;
+
+namespace EasySetOwner.Tests
+{
+	public class SettingsTests
+	{
+		static readonly string[] Bob = { "Bob Example", "Example Co", "2 Sample Road", "555-0199", "bob@example.com" };
+
+		static void ShowSettings()
+		{
+			using (SettingsForm settings = new SettingsForm())
+				settings.ShowDialog();
+		}
+
+		static T Field<T>(Form form, string name)
+		{
+			return (T)Ui.Get(form, name);
+		}
+
+		static TabPage Tab(Form form, int index)
+		{
+			TabControl tabs = form.Controls.OfType<TabControl>().Single();
+			tabs.SelectedIndex = index;
+			return tabs.TabPages[index];
+		}
+
+		[Fact]
+		public void GlobalTab_ShowsOwners_RestoresTheStartupOwner_AndSavesTheBoxes()
+		{
+			using (Device device = new Device())
+			{
+				device.AddOwner(Bob);
+				OwnerChangeService.getInstance().setOwner(XMLModel.getInstance().getAllOwners()[0] as OwnerBean);
+				Ui.Run(ShowSettings,
+					Ui.On<SettingsForm>(form =>
+					{
+						Assert.Equal("Alex Sample", Field<TextBox>(form, "textBoxStartupOwner").Text);
+						Assert.Equal("Bob Example", Field<TextBox>(form, "textBox_currentOwner").Text);
+						Ui.Press(form, "Restore startup owner");
+						Assert.Equal("Alex Sample", Field<TextBox>(form, "textBox_currentOwner").Text);
+						Assert.Equal(Device.Alex, device.Record());
+						Ui.Tap(Field<CheckBox>(form, "checkBoxLog"));
+						Assert.False(Global.config.LogOn);
+						Ui.Tap(Field<CheckBox>(form, "checkBox1"));
+					}),
+					Ui.Message("Restart the program to apply this setting"),
+					Ui.On<SettingsForm>(form =>
+					{
+						File.Delete(device.Registry);
+						Ui.Press(form, "Restore startup owner");
+					}),
+					Ui.Message("Cannot restore the startup owner"),
+					Ui.On<SettingsForm>(form => Ui.MenuClick(form, "Close")));
+				XmlDocument config = new XmlDocument();
+				config.Load(Path.Combine(device.Folder, "config.xml"));
+				Assert.Equal("True", config.DocumentElement["isInTray"].InnerText);
+				Assert.Equal("False", config.DocumentElement["logOn"].InnerText);
+				Assert.False(Global.config.IsInTray);
+			}
+		}
+
+		[Fact]
+		public void OwnersTab_StoresTheStartupOwner_ThenAddsSavesAndDeletes()
+		{
+			using (Device device = new Device())
+			{
+				Ui.Run(ShowSettings,
+					Ui.Message("There are no owners yet. Store the startup owner?", DialogResult.Yes),
+					Ui.On<SettingsForm>(form => Ui.Press(Tab(form, 1), "Add")),
+					Ui.Message("Enter the owner's name"),
+					Ui.On<SettingsForm>(form =>
+					{
+						Field<TextBox>(form, "textBox_ownerName").Text = "Bob Example";
+						Field<TextBox>(form, "textBox_ownerPhone").Text = "555-0199";
+						Ui.Press(Tab(form, 1), "Add");
+						ComboBox owners = Field<ComboBox>(form, "comboBoxOwners");
+						Assert.Equal(new[] { "", "Alex Sample", "Bob Example" }, owners.Items.Cast<object>().Select(o => o.ToString()));
+						owners.SelectedIndex = 2;
+						Assert.Equal("555-0199", Field<TextBox>(form, "textBox_ownerPhone").Text);
+						Field<TextBox>(form, "textBox_ownerPhone").Text = "555-0111";
+						Ui.Press(Tab(form, 1), "Save");
+						Assert.Equal("555-0111", ((OwnerBean)XMLModel.getInstance().getAllOwners()[1]).Phone);
+						owners.SelectedIndex = 1;
+						Ui.Press(Tab(form, 1), "Delete");
+						Ui.MenuClick(form, "Close");
+					}));
+				Assert.Equal(new[] { "Bob Example" }, XMLModel.getInstance().getAllOwners().Cast<OwnerBean>().Select(o => o.Name));
+			}
+		}
+
+		[Fact]
+		public void About_ShowsVersionAndText_AndCloseEndsSettings()
+		{
+			using (Device device = new Device())
+			{
+				device.AddOwner(Bob);
+				Ui.Run(ShowSettings,
+					Ui.On<SettingsForm>(form => Ui.MenuClick(form, "About")),
+					Ui.OnMessage(text =>
+					{
+						Assert.StartsWith("EasySetOwner v.1.0\nbuild 0\nSets the device owner for your programs.\nSite: http://", text);
+					}),
+					Ui.On<SettingsForm>(form => Ui.MenuClick(form, "Close")));
+			}
+		}
+	}
+}
