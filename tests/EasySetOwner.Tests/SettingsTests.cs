@@ -108,5 +108,60 @@ namespace EasySetOwner.Tests
 					Ui.On<SettingsForm>(form => Ui.MenuClick(form, "Close")));
 			}
 		}
+
+		[Fact]
+		public void ProgramsTab_ChecksEachField_AddsSavesDeletes_AndPicksAShortcutsProgram()
+		{
+			using (Device device = new Device())
+			{
+				device.AddOwner(Bob);
+				string demo = OpenFormTests.Demo(device);
+				string app = OpenFormTests.DevicePath(demo + "/app.exe");
+				TextBox path = null;
+				Ui.Run(ShowSettings,
+					Ui.On<SettingsForm>(form =>
+					{
+						path = Field<TextBox>(form, "textBox_path");
+						Ui.Press(Tab(form, 2), "Add");
+					}),
+					Ui.Message("Enter the path to the program"),
+					Ui.On<SettingsForm>(form => { path.Text = app + ".missing"; Ui.Press(Tab(form, 2), "Add"); }),
+					Ui.Message("The path is incorrect"),
+					Ui.On<SettingsForm>(form => { path.Text = app; Ui.Press(Tab(form, 2), "Add"); }),
+					Ui.Message("Select an owner"),
+					Ui.On<SettingsForm>(form =>
+					{
+						Field<ComboBox>(form, "comboBoxOwners4Program").SelectedIndex = 0;
+						Ui.Press(Tab(form, 2), "Add");
+					}),
+					Ui.Message("Choose when to restore the owner"),
+					Ui.On<SettingsForm>(form =>
+					{
+						Ui.Tap(Field<RadioButton>(form, "rb_afterNSeconds"));
+						Field<NumericUpDown>(form, "numericUpDown").Value = 7;
+						Ui.Press(Tab(form, 2), "Add");
+						ComboBox programs = Field<ComboBox>(form, "comboBoxPrograms");
+						programs.SelectedIndex = 1;
+						Assert.Equal(app, path.Text);
+						Assert.Equal(7, Field<NumericUpDown>(form, "numericUpDown").Value);
+						Ui.Tap(Field<RadioButton>(form, "rb_afterTerminate"));
+						Ui.Press(Tab(form, 2), "Save");
+						Assert.Equal(-1, ((ProgramBean)XMLModel.getInstance().getAllPrograms()[0]).Seconds2restore);
+						programs.SelectedIndex = 1;
+						Ui.Press(Tab(form, 2), "Delete");
+						Assert.Empty(XMLModel.getInstance().getAllPrograms());
+						Ui.Press(Tab(form, 2), "...");
+					}),
+					Ui.On<OpenForm>(form => { OpenFormTests.Browse(form, demo + "/link.lnk"); Ui.MenuClick(form, "OK"); }),
+					Ui.On<SettingsForm>(form =>
+					{
+						Assert.Equal(app, path.Text);
+						Ui.Press(Tab(form, 2), "...");
+					}),
+					Ui.On<OpenForm>(form => { OpenFormTests.Browse(form, demo + "/text.lnk"); Ui.MenuClick(form, "OK"); }),
+					Ui.Message("Select a program or a shortcut to a program"),
+					Ui.On<SettingsForm>(form => Ui.MenuClick(form, "Close")));
+			}
+		}
 	}
 }
