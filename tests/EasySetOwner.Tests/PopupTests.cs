@@ -56,9 +56,9 @@ namespace EasySetOwner.Tests
 				OwnerBean bob = device.AddOwner(Bob);
 				device.AddProgram(device.Folder + @"\missing.exe", bob, 5);
 				ProgramBean orphan = device.AddProgram(device.Program("orphan.exe", 0), bob, 5);
-				XMLModel.getInstance().deleteUser(bob);
 				Ui.Run(device.Start, Ui.Menu("Run", "missing"), Ui.Message("The program did not start"));
 				Assert.Equal(Device.Alex, device.Record());
+				XMLModel.getInstance().deleteUser(bob);
 				Ui.Run(device.Start, Ui.Menu("Run", "orphan"), Ui.Message("Cannot set the owner"));
 				Assert.Equal(Device.Alex, device.Record());
 			}

@@ -9,7 +9,7 @@ namespace EasySetOwner.Tests
 {
 	public class StartTests
 	{
-		static Ui.Step PickLanguage(string language)
+		public static Ui.Step PickLanguage(string language)
 		{
 			return Ui.On<SelectLanguageForm>(form =>
 			{
