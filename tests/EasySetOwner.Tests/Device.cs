@@ -89,7 +89,6 @@ namespace EasySetOwner.Tests
 		{
 			string file = Path.Combine(Folder, name);
 			File.WriteAllText(file, "#!/bin/sh\nsleep " + seconds + "\n");
-			File.SetAttributes(file, FileAttributes.Normal);
 			System.Diagnostics.Process.Start("chmod", "+x " + file).WaitForExit();
 			return Folder.Replace('/', '\\') + "\\" + name;
 		}
