@@ -21,6 +21,7 @@ namespace EasySetOwner
 			textBoxLicence.Multiline = true;
 			textBoxLicence.ReadOnly = true;
 			textBoxLicence.ScrollBars = ScrollBars.Vertical;
+			textBoxLicence.TabStop = false;
 			textBoxLicence.Text = getI18nString("Text").Replace("\\n", "\r\n");
 			this.Controls.Add(textBoxLicence);
 
