@@ -12,9 +12,9 @@ using Xunit;
 namespace EasySetOwner.Tests
 {
 	/// <summary>
-	/// Drives forms, message boxes and popup menus as a user would: the test's body runs on the one
-	/// thread that owns every form, and each step waits on a second thread until its window is
-	/// open, then acts on the UI thread while the program's own modal loops run.
+	/// Drives forms, message boxes and popup menus as a user would: each run's body gets a UI thread
+	/// of its own that owns its forms, and each step waits on a second thread until its window is
+	/// open, then acts on that UI thread while the program's own modal loops run.
 	/// </summary>
 	public static class Ui
 	{
