@@ -184,7 +184,8 @@ namespace EasySetOwner {
 
             this.Load += new EventHandler(delegate(Object o, EventArgs e) {
                 generateShortcutMenu();
-                this.Visible = false;
+                // Hidden once Load has returned; a form hidden inside Load is shown afterwards.
+                this.BeginInvoke(new EventHandler(delegate { this.Visible = false; }));
 
                 // Если необходимо сворачивать программу в трей - создаем объект NotifyIcon
                 if(Global.isInTray) {
@@ -192,7 +193,8 @@ namespace EasySetOwner {
                     notifyIcon.Click += new System.EventHandler(NoVisibleForm_ShowMainForm);
                     IntPtr hIcon = WinCE.LoadImage(WinCE.GetModuleHandle(null), "#32512", IMAGE_ICON, 16, 16, 0);
                     notifyIcon.Add(hIcon);
-                    needShowOnClick = true;
+                    // Set once Load has returned, so the focus that showing the form gives opens no menu.
+                    this.BeginInvoke(new EventHandler(delegate { needShowOnClick = true; }));
                 } else {
                     this.NoVisibleForm_ShowMainForm(null, null);
                 }

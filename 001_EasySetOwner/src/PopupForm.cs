@@ -119,8 +119,9 @@ namespace EasySetOwner
 		{
 			Logger.getInstance().add("NoVisibleForm_Load");
 			if(this.justRun){
-				// Hides the form on its first load, leaving only the menu visible.
-				this.justRun = this.Visible = false;
+				// Hides the form on its first load, once Load has returned, leaving only the menu visible.
+				this.justRun = false;
+				this.BeginInvoke(new EventHandler(delegate { this.Visible = false; }));
 			}
 		}
 

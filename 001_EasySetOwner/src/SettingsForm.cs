@@ -107,7 +107,7 @@ namespace EasySetOwner
 
 			s = asm.GetManifestResourceStream("EasySetOwner.Windows3D.png");
 			pictureBoxTabGlobal = new PictureBox();	            
-			pictureBoxTabGlobal.Size = setupTab.Size;
+			pictureBoxTabGlobal.SizeMode = PictureBoxSizeMode.AutoSize;
 			pictureBoxTabGlobal.Image = new Bitmap(s);
 			s.Close();
 			setupTab.Controls.Add(pictureBoxTabGlobal);
@@ -181,7 +181,7 @@ namespace EasySetOwner
             //background image for "owner" tab
         	s = asm.GetManifestResourceStream("EasySetOwner.Users.png");
 			pictureBoxTabOwners = new PictureBox();	            
-			pictureBoxTabOwners.Size = setupTab.Size;
+			pictureBoxTabOwners.SizeMode = PictureBoxSizeMode.AutoSize;
 			pictureBoxTabOwners.Image = new Bitmap(s);
 			s.Close();
 			setupTab.Controls.Add(pictureBoxTabOwners);
@@ -268,7 +268,7 @@ namespace EasySetOwner
 
 			s = asm.GetManifestResourceStream("EasySetOwner.Run.png");
             pictureBoxTabPrograms = new PictureBox();	            
-			pictureBoxTabPrograms.Size = setupTab.Size;
+			pictureBoxTabPrograms.SizeMode = PictureBoxSizeMode.AutoSize;
 			pictureBoxTabPrograms.Image = new Bitmap(s);
 			s.Close();            
 			using(Graphics g = Graphics.FromImage(pictureBoxTabPrograms.Image)){

@@ -122,6 +122,9 @@ namespace EasySetOwner.Tests
 					Ui.On<SettingsForm>(form =>
 					{
 						path = Field<TextBox>(form, "textBox_path");
+						// The restore captions, drawn beside the radio buttons, lie in the shown part of the tab's picture.
+						NumericUpDown seconds = Field<NumericUpDown>(form, "numericUpDown");
+						Assert.True(Field<PictureBox>(form, "pictureBoxTabPrograms").ClientRectangle.Contains(seconds.Right, seconds.Bottom));
 						Ui.Press(Tab(form, 2), "Add");
 					}),
 					Ui.Message("Enter the path to the program"),

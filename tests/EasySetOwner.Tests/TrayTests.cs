@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Windows.Forms;
 using EasySetOwner;
 using Xunit;
@@ -28,7 +29,8 @@ namespace EasySetOwner.Tests
 					device.Start();
 					Assert.Equal(Device.Alex, device.Record());
 				},
-					Ui.When(() => Icon() != null, () =>
+					// The popup form, loaded, hides itself: only the icon shows until it is tapped.
+					Ui.When(() => Icon() != null && Application.OpenForms.OfType<PopupForm>().Any(f => f.IsHandleCreated && !f.Visible), () =>
 					{
 						OwnerChangeService.getInstance().setOwner(new OwnerBean("Bob Example", "", "", "", ""));
 						Tap();
