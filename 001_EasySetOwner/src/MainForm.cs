@@ -394,10 +394,12 @@ namespace EasySetOwner {
         /// </summary>
         private void changeSelect(Object sender, EventArgs e) {
             // Called whenever the index changes; Items.Clear in the rebuild can raise this with
-            // -1, which extractLinks reads as the settings line.
-            string[] link = extractLinks(comboBox1.SelectedIndex);
-            label3.Text = link[0];
-            textBox1.Text = link[1];
+            // -1, which selects no shortcut.
+            if (comboBox1.SelectedIndex > -1) {
+                string[] link = extractLinks(comboBox1.SelectedIndex);
+                label3.Text = link[0];
+                textBox1.Text = link[1];
+            }
         }
 
         private void ClickOnAbout(System.Object sender, System.EventArgs e) {

@@ -235,9 +235,8 @@ namespace EasySetOwner {
         /// Метод генерации меню
         /// </summary>
         private void generateShortcutMenu() {
-            // The Run submenu is rebuilt only when at least one shortcut follows the settings
-            // line; otherwise it keeps its previous items, or the disabled "no shortcuts" item on
-            // first build.
+            // The Run submenu is rebuilt from the shortcuts that follow the settings line; with
+            // none it holds only the disabled "no shortcuts" item.
             StreamReader file = new StreamReader(Global.configFile);
             file.ReadLine();
             //если файл не пустой
@@ -273,6 +272,9 @@ namespace EasySetOwner {
                     });
                     menuItemRun.MenuItems.Add(item);
                 }
+            } else {
+                menuItemRun.MenuItems.Clear();
+                menuItemRun.MenuItems.Add(menuItemNoShortcuts);
             }
             file.Close();
         }

@@ -95,7 +95,7 @@ namespace EasySetOwner
 			Cursor.Current = Cursors.WaitCursor;
 			// Drops the root node's caption from the path; for example "My PDA\Windows" becomes
 			// "\Windows" and the root alone becomes "".
-			string path = tree.SelectedNode.FullPath.Replace(tree.Nodes[0].Text, "");
+			string path = tree.SelectedNode.FullPath.Substring(tree.Nodes[0].Text.Length);
 		
 			if(path==""){
 				path = @"\";
@@ -111,8 +111,15 @@ namespace EasySetOwner
 					tree.SelectedNode.Checked=true;
 					TreeNode nd = tree.SelectedNode;
 					
-					string[] dirs =  Directory.GetDirectories(path);
-					string[] fls =  Directory.GetFiles(path);
+					string[] dirs;
+					string[] fls;
+					try {
+						dirs =  Directory.GetDirectories(path);
+						fls =  Directory.GetFiles(path);
+					} catch (UnauthorizedAccessException) {
+						// A folder the process may not read is shown empty.
+						dirs = fls = new string[0];
+					}
 					//сортируем директории и файлы по алфавиту
 					//для красоты
 					Array.Sort(dirs);
@@ -193,7 +200,7 @@ namespace EasySetOwner
 			// Any close that is not Cancel, including OK, validates the selected path.
 			if(this.DialogResult != DialogResult.Cancel){
 				
-				string path = tree.SelectedNode.FullPath.Replace(tree.Nodes[0].Text, "");
+				string path = tree.SelectedNode.FullPath.Substring(tree.Nodes[0].Text.Length);
 				if(path==""){
 					path = @"\";
 				}

@@ -96,8 +96,14 @@ namespace EasySetOwner
 			if(data != null)
 			{
 				int currOffset = offset;
+				// Each string ends before the next field, or the value's end, with room left for
+				// its zero character.
+				int end = array.Length;
+				foreach(int o in offsets)
+					if(o > offset && o < end)
+						end = o;
 			
-				for(int i=0;i<data.Length;i++)
+				for(int i=0;i<data.Length && currOffset+2<end;i++)
 				{
 					int c = data[i];
 				
@@ -150,6 +156,7 @@ namespace EasySetOwner
 			WinCE.RegOpenKeyEx(0x80000001,"ControlPanel\\Owner",0,0,out keyHandle);
 			if(WinCE.RegSetValueEx(keyHandle, "Owner", 0, 3, backupRegistry, (uint)backupRegistry.Length)!=0)
 			{
+				WinCE.RegCloseKey(keyHandle);
 				return false;
 			}
 			WinCE.RegCloseKey(keyHandle);

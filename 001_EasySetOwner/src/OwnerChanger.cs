@@ -97,7 +97,8 @@ namespace EasySetOwner
             // каждый символ строки заносим в массив двумя байтами:
             // сначало младший байт z = x - (y * 256), потом старший y = x / 256
             // таким образом заполняем весь массив
-            for (int i = 0; i < ownerName.Length; i++) {
+            // The name keeps room for its zero character within the 68 bytes cleared below.
+            for (int i = 0; i < ownerName.Length && k < 66; i++) {
                 int x;
                 x = ownerName[i];
                 Byte y = (Byte)(x/256);
@@ -128,8 +129,9 @@ namespace EasySetOwner
         public Boolean Restore() {
             uint owner;
             WinCE.RegOpenKeyEx(HKEY_CURRENT_USER, "ControlPanel\\Owner", 0, 0, out owner);
-            // On failure the key stays open and false is returned.
+            // On failure the key is closed and false is returned.
             if (WinCE.RegSetValueEx(owner, "Owner", 0, REG_BINARY, autentificationData, (UInt32)autentificationData.Length) != ERROR_SUCCESS) {
+                WinCE.RegCloseKey(owner);
                 return false;
             }
             WinCE.RegCloseKey(owner);

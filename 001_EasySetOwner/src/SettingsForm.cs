@@ -641,10 +641,14 @@ namespace EasySetOwner
 			if (this.Visible) 
 			{
 				// Unlike the tray option, this writes Global.config directly, so the running
-				// setting changes at once.
+				// setting changes at once; the file keeps the tray choice shown in the box.
 				Global.config.LogOn = checkBoxLog.Checked;
 				Enabled = false;
-				XMLModel.getInstance().saveConfig(Global.config);
+				ConfigBean cb = new ConfigBean();
+				cb.Language = Global.config.Language;
+				cb.IsInTray = checkBox1.Checked;
+				cb.LogOn = Global.config.LogOn;
+				XMLModel.getInstance().saveConfig(cb);
 				Enabled = true;	
 			}
 		}

@@ -12,9 +12,11 @@ namespace EasySetOwner
         {
             
         }
+        // One generator for every call, so ids made within one clock tick still differ.
+        private static Random r = new Random();
+
         public static string generateRandomUID()
         {
-            Random r = new Random();
             byte[] b = new byte[12];
             r.NextBytes(b);
             // 12 bytes always encode to exactly 16 Base64 characters, with no '=' padding.

@@ -36,6 +36,7 @@ namespace ZaltaRex
 		public string ShowMe(string[] filesExtentions, bool selDirQ)
 		{
 			this.selDirQ = selDirQ;
+			needClose = false;
 			if (filesExtentions == null)
 			{
 				this.filesExt = new string[]{};
@@ -104,7 +105,8 @@ namespace ZaltaRex
 
 		Dictionary dict = null;
 		/// <summary>
-		/// Set only by Cancel, so Closing returns "" instead of validating the selection.
+		/// Set by Cancel and cleared by ShowMe, so Closing returns "" instead of validating the
+		/// selection.
 		/// </summary>
 		private bool needClose = false;
 		
@@ -147,7 +149,7 @@ namespace ZaltaRex
 				(s,ev)=>
 				{
 					System.Windows.Forms.Cursor.Current = Cursors.WaitCursor;
-					string fullpath = tw.SelectedNode.FullPath.Replace(tw.Nodes[0].Text, "");
+					string fullpath = tw.SelectedNode.FullPath.Substring(tw.Nodes[0].Text.Length);
 					if (fullpath=="")
 					{
 						fullpath = "\\";
@@ -160,8 +162,18 @@ namespace ZaltaRex
 							tw.SelectedNode.Checked = true;
 							TreeNode tn = new TreeNode();
 							tn = tw.SelectedNode;
-							string[] subdir = System.IO.Directory.GetDirectories(fullpath);
-							string[] filenames = System.IO.Directory.GetFiles(fullpath);
+							string[] subdir;
+							string[] filenames;
+							try
+							{
+								subdir = System.IO.Directory.GetDirectories(fullpath);
+								filenames = System.IO.Directory.GetFiles(fullpath);
+							}
+							catch (UnauthorizedAccessException)
+							{
+								// A folder the process may not read is shown empty.
+								subdir = filenames = new string[0];
+							}
 							Array.Sort(subdir);
 							Array.Sort(filenames);
 
@@ -257,7 +269,7 @@ namespace ZaltaRex
 					}
 					else
 					{
-						string fullpath = tw.SelectedNode.FullPath.Replace(tw.Nodes[0].Text, "");
+						string fullpath = tw.SelectedNode.FullPath.Substring(tw.Nodes[0].Text.Length);
 						if (fullpath=="")
 						{
 							fullpath = "\\";

@@ -49,7 +49,8 @@ namespace EasySetOwner.Tests
 			{
 				string app = device.Program("app.exe", 0.5);
 				Global.initPaths();
-				File.WriteAllText(Global.configFile, "eng\n" + app + "|Bob Example|1\n");
+				const string name = "Bob Example of Example Company Group";
+				File.WriteAllText(Global.configFile, "eng\n" + app + "|" + name + "|1\n");
 				Global.initGlobal(LanguagePack.Languages.English);
 				Ui.Run(() => { using (MainForm form = new MainForm()) form.ShowDialog(); },
 					Ui.On<MainForm>(form =>
@@ -68,9 +69,11 @@ namespace EasySetOwner.Tests
 					{
 						Assert.Equal(@"\x\b.exe|Carol", ConfigLines()[2]);
 						Field<ComboBox>(form, "comboBox1").SelectedIndex = 0;
-						Assert.Equal("Bob Example", Field<TextBox>(form, "textBox1").Text);
+						Assert.Equal(name, Field<TextBox>(form, "textBox1").Text);
 						Ui.Press(form, "Run");
-						Assert.Equal("Bob Example", device.Record()[0]);
+						Assert.Equal(name.Substring(0, 33), device.Record()[0]);
+						// The list's rebuild on the device leaves no selection.
+						Field<ComboBox>(form, "comboBox1").SelectedIndex = -1;
 						Field<ComboBox>(form, "comboBox1").SelectedIndex = 1;
 						Ui.Press(form, "Edit");
 					}),
@@ -100,6 +103,7 @@ namespace EasySetOwner.Tests
 			using (Device device = new Device())
 			{
 				string app = device.Program("app.exe", 0.5);
+				// Settings from the menu deletes the last shortcut; Run then offers none.
 				Ui.Run(() => Application.Run(new NoVisibleForm()),
 					StartTests.PickLanguage("eng"),
 					Ui.On<EULAForm>(form =>
@@ -108,11 +112,29 @@ namespace EasySetOwner.Tests
 						File.AppendAllText(Global.configFile, app + "|Bob Example\n");
 						Ui.Press(form, "Agree");
 					}),
-					Ui.OnMenu(menu =>
+					Ui.When(() => Ui.OpenMenu() != null, () => Assert.Equal(new[] { "Run", "-", "Settings", "About", "-", "Exit" },
+						Ui.OpenMenu().MenuItems.Cast<MenuItem>().Select(m => m.Text))),
+					Ui.Click("Settings"),
+					Ui.On<MainForm>(form =>
 					{
-						Assert.Equal(new[] { "Run", "-", "Settings", "About", "-", "Exit" }, menu.MenuItems.Cast<MenuItem>().Select(m => m.Text));
-						Assert.Equal("app.exe", menu.MenuItems[0].MenuItems[0].Text);
-					}, "Run", "app.exe"));
+						Field<ComboBox>(form, "comboBox1").SelectedIndex = 0;
+						Ui.Press(form, "Delete");
+						Ui.MenuClick(form, "Close");
+					}),
+					Ui.When(() => Ui.OpenMenu() != null, () =>
+					{
+						ContextMenu menu = Ui.OpenMenu();
+						// Closed with no pick, after which the program ends.
+						Ui.Call(Ui.Get(menu, "tracker"), "Deactivate");
+						MenuItem none = menu.MenuItems[0].MenuItems.Cast<MenuItem>().Single();
+						Assert.Equal("No shortcuts", none.Text);
+						Assert.False(none.Enabled);
+					}));
+
+				// A later start reads the shortcut, and its menu runs it.
+				File.AppendAllText(Global.configFile, app + "|Bob Example\n");
+				Ui.Run(() => Application.Run(new NoVisibleForm()),
+					Ui.OnMenu(menu => Assert.Equal("app.exe", menu.MenuItems[0].MenuItems[0].Text), "Run", "app.exe"));
 				Assert.Contains("Started " + app, device.Log());
 			}
 		}

@@ -83,9 +83,23 @@ namespace EasySetOwner.Tests
 					Ui.On<ZaltaRex.OpenForm>(f => { Browse(f, demo + "/app.exe"); Ui.MenuClick(f, "OK"); }));
 				Assert.Equal(DevicePath(demo + "/app.exe"), result);
 
-				Ui.Run(() => result = new ZaltaRex.OpenForm(ZaltaRex.OpenForm.Languages.Russian).ShowMe(null, false),
-					Ui.On<ZaltaRex.OpenForm>(f => Ui.MenuClick(f, "Отмена")));
-				Assert.Equal("", result);
+				// Cancel, then the same form shown again gives the selection.
+				string cancelled = null;
+				Ui.Run(() =>
+				{
+					ZaltaRex.OpenForm form = new ZaltaRex.OpenForm(ZaltaRex.OpenForm.Languages.Russian);
+					cancelled = form.ShowMe(null, false);
+					result = form.ShowMe(null, false);
+				},
+					Ui.On<ZaltaRex.OpenForm>(f => Ui.MenuClick(f, "Отмена")),
+					Ui.When(() => cancelled != null && Ui.Shown<ZaltaRex.OpenForm>() != null, () =>
+					{
+						ZaltaRex.OpenForm f = Ui.Shown<ZaltaRex.OpenForm>();
+						Browse(f, demo + "/app.exe");
+						Ui.MenuClick(f, "ОК");
+					}));
+				Assert.Equal("", cancelled);
+				Assert.Equal(DevicePath(demo + "/app.exe"), result);
 			}
 		}
 	}

@@ -8,6 +8,7 @@ namespace EasySetOwner.Tests
 	public class PopupTests
 	{
 		static readonly string[] Bob = { "Bob Example", "Example Co", "2 Sample Road", "555-0199", "bob@example.com" };
+		static readonly string[] Long = { "Bartholomew Alexander Example-Longname", "Example Co", "2 Sample Road", "555-0199", "bartholomew.alexander@longname.example.com" };
 
 		[Fact]
 		public void OwnerPick_WritesAllFiveFieldsIntoTheOwnerRecord()
@@ -17,6 +18,11 @@ namespace EasySetOwner.Tests
 				device.AddOwner(Bob);
 				Ui.Run(device.Start, Ui.Menu("Owner", "Bob Example"));
 				Assert.Equal(Bob, device.Record());
+
+				// Fields longer than their room are cut, each keeping its zero character.
+				device.AddOwner(Long);
+				Ui.Run(device.Start, Ui.Menu("Owner", Long[0]));
+				Assert.Equal(new[] { Long[0].Substring(0, 35), "Example Co", "2 Sample Road", "555-0199", Long[4].Substring(0, 35) }, device.Record());
 			}
 		}
 

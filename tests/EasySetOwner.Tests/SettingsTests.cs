@@ -51,6 +51,7 @@ namespace EasySetOwner.Tests
 					Ui.Message("Restart the program to apply this setting"),
 					Ui.On<SettingsForm>(form =>
 					{
+						Ui.Tap(Field<CheckBox>(form, "checkBoxLog"));
 						File.Delete(device.Registry);
 						Ui.Press(form, "Restore startup owner");
 					}),
@@ -59,7 +60,7 @@ namespace EasySetOwner.Tests
 				XmlDocument config = new XmlDocument();
 				config.Load(Path.Combine(device.Folder, "config.xml"));
 				Assert.Equal("True", config.DocumentElement["isInTray"].InnerText);
-				Assert.Equal("False", config.DocumentElement["logOn"].InnerText);
+				Assert.Equal("True", config.DocumentElement["logOn"].InnerText);
 				Assert.False(Global.config.IsInTray);
 			}
 		}

@@ -9,7 +9,8 @@ namespace EasySetOwner.Tests
 {
 	/// <summary>
 	/// Runs the tray test before the others: after menus were picked through their tracker, a
-	/// mouse click on a later menu inside Application.Run no longer reaches it under Mono.
+	/// mouse click on a later menu inside Application.Run no longer reaches it under Mono. The older
+	/// version's tests, whose menu is clicked too, come next by name.
 	/// </summary>
 	public class TrayFirst : ITestCollectionOrderer
 	{
