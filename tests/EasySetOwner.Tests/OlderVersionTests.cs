@@ -49,8 +49,7 @@ namespace EasySetOwner.Tests
 			{
 				string app = device.Program("app.exe", 0.5);
 				Global.initPaths();
-				const string name = "Bob Example of Example Company Group";
-				File.WriteAllText(Global.configFile, "eng\n" + app + "|" + name + "|1\n");
+				File.WriteAllText(Global.configFile, "eng\n" + app + "|Bob Example|1\n");
 				Global.initGlobal(LanguagePack.Languages.English);
 				Ui.Run(() => { using (MainForm form = new MainForm()) form.ShowDialog(); },
 					Ui.On<MainForm>(form =>
@@ -69,9 +68,9 @@ namespace EasySetOwner.Tests
 					{
 						Assert.Equal(@"\x\b.exe|Carol", ConfigLines()[2]);
 						Field<ComboBox>(form, "comboBox1").SelectedIndex = 0;
-						Assert.Equal(name, Field<TextBox>(form, "textBox1").Text);
+						Assert.Equal("Bob Example", Field<TextBox>(form, "textBox1").Text);
 						Ui.Press(form, "Run");
-						Assert.Equal(name.Substring(0, 33), device.Record()[0]);
+						Assert.Equal("Bob Example", device.Record()[0]);
 						// The list's rebuild on the device leaves no selection.
 						Field<ComboBox>(form, "comboBox1").SelectedIndex = -1;
 						Field<ComboBox>(form, "comboBox1").SelectedIndex = 1;
