@@ -488,8 +488,9 @@ namespace EasySetOwner
 				addProgramButton.Visible = false;
 				ProgramBean programBean = (ProgramBean)comboBoxPrograms.SelectedItem;
 				textBox_path.Text = programBean.Path2exe;
-				// If no owner matches the stored UID, the first owner is selected.
-				int i = 0;
+				// If no owner matches the stored UID, the first owner is selected; with no owners,
+				// none is.
+				int i = comboBoxOwners4Program.Items.Count > 0 ? 0 : -1;
 				foreach (OwnerBean owner in comboBoxOwners4Program.Items) {
 					if (owner.Uid.Equals(programBean.OwnerUID)) {
 						i = comboBoxOwners4Program.Items.IndexOf(owner);

@@ -115,7 +115,7 @@ namespace EasySetOwner.Tests
 		{
 			using (Device device = new Device())
 			{
-				device.AddOwner(Bob);
+				OwnerBean bob = device.AddOwner(Bob);
 				string demo = OpenFormTests.Demo(device);
 				string app = OpenFormTests.DevicePath(demo + "/app.exe");
 				TextBox path = null;
@@ -165,6 +165,18 @@ namespace EasySetOwner.Tests
 					Ui.On<OpenForm>(form => { OpenFormTests.Browse(form, demo + "/text.lnk"); Ui.MenuClick(form, "OK"); }),
 					Ui.Message("Select a program or a shortcut to a program"),
 					Ui.On<SettingsForm>(form => Ui.MenuClick(form, "Close")));
+
+				// With every owner deleted, a program still opens, with no owner picked.
+				device.AddProgram(app, bob, 7);
+				XMLModel.getInstance().deleteUser(bob);
+				Ui.Run(ShowSettings,
+					Ui.Message("There are no owners yet. Store the startup owner?", DialogResult.No),
+					Ui.On<SettingsForm>(form =>
+					{
+						Field<ComboBox>(form, "comboBoxPrograms").SelectedIndex = 1;
+						Assert.Equal(-1, Field<ComboBox>(form, "comboBoxOwners4Program").SelectedIndex);
+						Ui.MenuClick(form, "Close");
+					}));
 			}
 		}
 	}
