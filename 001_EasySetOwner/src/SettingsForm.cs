@@ -566,15 +566,23 @@ namespace EasySetOwner
 				// Global.config is not updated here, so the check below compares against the
 				// running setting. The restart prompt appears only when the new choice differs
 				// from it.
-				ConfigBean cb = new ConfigBean();
-				cb.Language = Global.config.Language;
-				cb.IsInTray = checkBox1.Checked;
-				cb.LogOn = Global.config.LogOn;
-				XMLModel.getInstance().saveConfig(cb);
+				saveShownConfig();
 				Enabled = true;	
 				if (checkBox1.Checked != Global.config.IsInTray)
 					MessageBox.Show(getI18nString("RestartProgram"));
 			}
+		}
+
+		/// <summary>
+		/// Saves the language, the tray choice shown in its box and the running log setting.
+		/// </summary>
+		private void saveShownConfig()
+		{
+			ConfigBean cb = new ConfigBean();
+			cb.Language = Global.config.Language;
+			cb.IsInTray = checkBox1.Checked;
+			cb.LogOn = Global.config.LogOn;
+			XMLModel.getInstance().saveConfig(cb);
 		}
 
 		private void buttonChoose_Click(object sender, EventArgs e)
@@ -645,11 +653,7 @@ namespace EasySetOwner
 				// setting changes at once; the file keeps the tray choice shown in the box.
 				Global.config.LogOn = checkBoxLog.Checked;
 				Enabled = false;
-				ConfigBean cb = new ConfigBean();
-				cb.Language = Global.config.Language;
-				cb.IsInTray = checkBox1.Checked;
-				cb.LogOn = Global.config.LogOn;
-				XMLModel.getInstance().saveConfig(cb);
+				saveShownConfig();
 				Enabled = true;	
 			}
 		}
