@@ -1,4 +1,4 @@
-// SelectLanguageForm.cs
+// SelectLanguageForm.Dispose.cs
 
 using System;
 using System.Drawing;
