@@ -8,22 +8,22 @@ using System.Windows.Forms;
  
 namespace EasySetOwner {
     public class MainForm : System.Windows.Forms.Form {
-        private System.Windows.Forms.Button button1;
-        private System.Windows.Forms.Button button2;
-        private System.Windows.Forms.Label label1;
-        private System.Windows.Forms.TextBox textBox1;
-        private System.Windows.Forms.ComboBox comboBox1;
-        private System.Windows.Forms.Label label2;
-        private System.Windows.Forms.Button button3;
-        private System.Windows.Forms.Button button4;
-        private System.Windows.Forms.Label label3;
-        private System.Windows.Forms.MenuItem menuItem1;
-        private System.Windows.Forms.MenuItem menuItem2;
-        private System.Windows.Forms.MenuItem menuItem3;
-        private System.Windows.Forms.MenuItem menuItem4;
-        private System.Windows.Forms.MainMenu mainMenu1;
+        private System.Windows.Forms.Button buttonDelete;
+        private System.Windows.Forms.Button buttonAdd;
+        private System.Windows.Forms.Label labelOwner;
+        private System.Windows.Forms.TextBox textBoxOwner;
+        private System.Windows.Forms.ComboBox comboBoxShortcuts;
+        private System.Windows.Forms.Label labelShortcuts;
+        private System.Windows.Forms.Button buttonRun;
+        private System.Windows.Forms.Button buttonRestore;
+        private System.Windows.Forms.Label labelPath;
+        private System.Windows.Forms.MenuItem menuItemClose;
+        private System.Windows.Forms.MenuItem menuItemInfo;
+        private System.Windows.Forms.MenuItem menuItemAbout;
+        private System.Windows.Forms.MenuItem menuItemHelp;
+        private System.Windows.Forms.MainMenu mainMenu;
         private System.Windows.Forms.CheckBox trayCheckBox;
-        private System.Windows.Forms.Button button5;
+        private System.Windows.Forms.Button buttonEdit;
 
         public MainForm() {
             InitializeComponent();
@@ -36,89 +36,89 @@ namespace EasySetOwner {
         #region initComponent
         private void InitializeComponent() {
             // создаем сами
-            this.button1 = new System.Windows.Forms.Button();
-            this.button2 = new System.Windows.Forms.Button();
-            this.label1 = new System.Windows.Forms.Label();
-            this.textBox1 = new System.Windows.Forms.TextBox();
-            this.comboBox1 = new System.Windows.Forms.ComboBox();
-            this.label2 = new System.Windows.Forms.Label();
-            this.button3 = new System.Windows.Forms.Button();
-            this.button4 = new System.Windows.Forms.Button();
-            this.label3 = new System.Windows.Forms.Label();
-            this.menuItem1 = new System.Windows.Forms.MenuItem();
-            this.menuItem2 = new System.Windows.Forms.MenuItem();
-            this.menuItem3 = new System.Windows.Forms.MenuItem();
-            this.menuItem4 = new System.Windows.Forms.MenuItem();
-            this.mainMenu1 = new System.Windows.Forms.MainMenu();
+            this.buttonDelete = new System.Windows.Forms.Button();
+            this.buttonAdd = new System.Windows.Forms.Button();
+            this.labelOwner = new System.Windows.Forms.Label();
+            this.textBoxOwner = new System.Windows.Forms.TextBox();
+            this.comboBoxShortcuts = new System.Windows.Forms.ComboBox();
+            this.labelShortcuts = new System.Windows.Forms.Label();
+            this.buttonRun = new System.Windows.Forms.Button();
+            this.buttonRestore = new System.Windows.Forms.Button();
+            this.labelPath = new System.Windows.Forms.Label();
+            this.menuItemClose = new System.Windows.Forms.MenuItem();
+            this.menuItemInfo = new System.Windows.Forms.MenuItem();
+            this.menuItemAbout = new System.Windows.Forms.MenuItem();
+            this.menuItemHelp = new System.Windows.Forms.MenuItem();
+            this.mainMenu = new System.Windows.Forms.MainMenu();
             this.trayCheckBox = new CheckBox();
-            this.button5 = new Button();
+            this.buttonEdit = new Button();
 
-            //button1
-            this.button1.Location = new System.Drawing.Point(8, 138);
-            this.button1.Text = Global.languageStrings.stringArray[2];
-            this.button1.Click += new System.EventHandler(this.ClickOnOwnerApply);
+            //buttonDelete
+            this.buttonDelete.Location = new System.Drawing.Point(8, 138);
+            this.buttonDelete.Text = Global.languageStrings.stringArray[2];
+            this.buttonDelete.Click += new System.EventHandler(this.ClickOnShortcutDelete);
 
-            //button2
-            this.button2.Location = new System.Drawing.Point(152, 138);
-            this.button2.Size = new System.Drawing.Size(80, 20);
-            this.button2.Text = Global.languageStrings.stringArray[3];
-            this.button2.Click += new System.EventHandler(this.ClickOnShortcutAdd);
+            //buttonAdd
+            this.buttonAdd.Location = new System.Drawing.Point(152, 138);
+            this.buttonAdd.Size = new System.Drawing.Size(80, 20);
+            this.buttonAdd.Text = Global.languageStrings.stringArray[3];
+            this.buttonAdd.Click += new System.EventHandler(this.ClickOnShortcutAdd);
 
-            //label1
-            this.label1.Location = new System.Drawing.Point(8, 8);
-            this.label1.Size = new System.Drawing.Size(208, 20);
-            this.label1.Text = Global.languageStrings.stringArray[4];
+            //labelOwner
+            this.labelOwner.Location = new System.Drawing.Point(8, 8);
+            this.labelOwner.Size = new System.Drawing.Size(208, 20);
+            this.labelOwner.Text = Global.languageStrings.stringArray[4];
 
-            // textBox1
-            this.textBox1.Location = new System.Drawing.Point(8, 32);
-            this.textBox1.MaxLength = 36;
-            this.textBox1.ReadOnly = true;
-            this.textBox1.Size = new System.Drawing.Size(224, 20);
-            this.textBox1.Text = "";
+            // textBoxOwner
+            this.textBoxOwner.Location = new System.Drawing.Point(8, 32);
+            this.textBoxOwner.MaxLength = 36;
+            this.textBoxOwner.ReadOnly = true;
+            this.textBoxOwner.Size = new System.Drawing.Size(224, 20);
+            this.textBoxOwner.Text = "";
             
-            // comboBox1
-            this.comboBox1.Location = new System.Drawing.Point(8, 109);
-            this.comboBox1.Size = new System.Drawing.Size(224, 21);
-            this.comboBox1.SelectedIndexChanged += new System.EventHandler(this.changeSelect);
+            // comboBoxShortcuts
+            this.comboBoxShortcuts.Location = new System.Drawing.Point(8, 109);
+            this.comboBoxShortcuts.Size = new System.Drawing.Size(224, 21);
+            this.comboBoxShortcuts.SelectedIndexChanged += new System.EventHandler(this.changeSelect);
 
-            //label2
-            this.label2.Location = new System.Drawing.Point(8, 86);
-            this.label2.Size = new System.Drawing.Size(224, 20);
-            this.label2.Text = Global.languageStrings.stringArray[5];
+            //labelShortcuts
+            this.labelShortcuts.Location = new System.Drawing.Point(8, 86);
+            this.labelShortcuts.Size = new System.Drawing.Size(224, 20);
+            this.labelShortcuts.Text = Global.languageStrings.stringArray[5];
 
-            // button3
-            this.button3.Font = new Font("Microsoft Sans Serif", 12, FontStyle.Bold);
-            this.button3.Location = new Point(72, 201);
-            this.button3.Size = new Size(96, 40);        
-            this.button3.Text = Global.languageStrings.stringArray[6];
-            this.button3.Click += new System.EventHandler(this.ClickOnRunShortcut);
+            // buttonRun
+            this.buttonRun.Font = new Font("Microsoft Sans Serif", 12, FontStyle.Bold);
+            this.buttonRun.Location = new Point(72, 201);
+            this.buttonRun.Size = new Size(96, 40);        
+            this.buttonRun.Text = Global.languageStrings.stringArray[6];
+            this.buttonRun.Click += new System.EventHandler(this.ClickOnRunShortcut);
 
-            //button4
-            this.button4.Location = new System.Drawing.Point(8, 56);
-            this.button4.Size = new System.Drawing.Size(224, 20);
-            this.button4.Text = Global.languageStrings.stringArray[7];
-            this.button4.Click += new System.EventHandler(this.ClickOnResotreOwner);
+            //buttonRestore
+            this.buttonRestore.Location = new System.Drawing.Point(8, 56);
+            this.buttonRestore.Size = new System.Drawing.Size(224, 20);
+            this.buttonRestore.Text = Global.languageStrings.stringArray[7];
+            this.buttonRestore.Click += new System.EventHandler(this.ClickOnRestoreOwner);
 
-            //label3
-            this.label3.Location = new System.Drawing.Point(8, 162);
-            this.label3.Size = new System.Drawing.Size(224, 32);
+            //labelPath
+            this.labelPath.Location = new System.Drawing.Point(8, 162);
+            this.labelPath.Size = new System.Drawing.Size(224, 32);
             
-            // menuItem1
-            this.menuItem1.Text = Global.languageStrings.stringArray[21];
-            this.menuItem1.Click += new System.EventHandler(this.MainForm_Close);
+            // menuItemClose
+            this.menuItemClose.Text = Global.languageStrings.stringArray[21];
+            this.menuItemClose.Click += new System.EventHandler(this.MainForm_Close);
 
-            // menuItem2
-            this.menuItem2.MenuItems.Add(this.menuItem3);
-            this.menuItem2.MenuItems.Add(this.menuItem4);
-            this.menuItem2.Text = "  ?  ";
-            this.menuItem3.Text = Global.languageStrings.stringArray[9];
-            this.menuItem3.Click += new System.EventHandler(ClickOnAbout);
-            this.menuItem4.Text = Global.languageStrings.stringArray[10];
-            this.menuItem4.Click += new System.EventHandler(ClickOnHelp);
+            // menuItemInfo
+            this.menuItemInfo.MenuItems.Add(this.menuItemAbout);
+            this.menuItemInfo.MenuItems.Add(this.menuItemHelp);
+            this.menuItemInfo.Text = "  ?  ";
+            this.menuItemAbout.Text = Global.languageStrings.stringArray[9];
+            this.menuItemAbout.Click += new System.EventHandler(ClickOnAbout);
+            this.menuItemHelp.Text = Global.languageStrings.stringArray[10];
+            this.menuItemHelp.Click += new System.EventHandler(ClickOnHelp);
 
-            // mainMenu1
-            this.mainMenu1.MenuItems.Add(this.menuItem1);
-            this.mainMenu1.MenuItems.Add(this.menuItem2);
+            // mainMenu
+            this.mainMenu.MenuItems.Add(this.menuItemClose);
+            this.mainMenu.MenuItems.Add(this.menuItemInfo);
 
             //trayCheckBox
             trayCheckBox.Location = new System.Drawing.Point(8, 248);
@@ -126,30 +126,30 @@ namespace EasySetOwner {
             trayCheckBox.Text = Global.languageStrings.stringArray[29];
           
 
-            //button5
-            button5.Location = new Point(80, 138);
-            button5.Text = Global.languageStrings.stringArray[39];
-            button5.Click += new EventHandler(ClickOnShortcutEdit);
+            //buttonEdit
+            buttonEdit.Location = new Point(80, 138);
+            buttonEdit.Text = Global.languageStrings.stringArray[39];
+            buttonEdit.Click += new EventHandler(ClickOnShortcutEdit);
 
             // Создаем указанные выше компоненты
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
-            this.Controls.Add(this.button5);
+            this.Controls.Add(this.buttonEdit);
             this.Controls.Add(this.trayCheckBox);
-            this.Controls.Add(this.label3);
-            this.Controls.Add(this.button4);
-            this.Controls.Add(this.button3);
-            this.Controls.Add(this.label2);
-            this.Controls.Add(this.comboBox1);
-            this.Controls.Add(this.textBox1);
-            this.Controls.Add(this.label1);
-            this.Controls.Add(this.button2);
-            this.Controls.Add(this.button1);
+            this.Controls.Add(this.labelPath);
+            this.Controls.Add(this.buttonRestore);
+            this.Controls.Add(this.buttonRun);
+            this.Controls.Add(this.labelShortcuts);
+            this.Controls.Add(this.comboBoxShortcuts);
+            this.Controls.Add(this.textBoxOwner);
+            this.Controls.Add(this.labelOwner);
+            this.Controls.Add(this.buttonAdd);
+            this.Controls.Add(this.buttonDelete);
 
-            this.Menu = this.mainMenu1;
+            this.Menu = this.mainMenu;
             this.Text = Global.languageStrings.stringArray[1];
       
             this.Load += new System.EventHandler(this.MainForm_OnLoad);
-            this.Closing += new System.ComponentModel.CancelEventHandler(this.MainFrom_Closing);
+            this.Closing += new System.ComponentModel.CancelEventHandler(this.MainForm_Closing);
 
         }
 
@@ -163,7 +163,7 @@ namespace EasySetOwner {
         private void generateListOfShortcuts() {
             // Rebuilds the combo box from the config file; combo index N maps to file line N+1
             // because the first line holds settings.
-            comboBox1.Items.Clear();
+            comboBoxShortcuts.Items.Clear();
             StreamReader file = new StreamReader(Global.configFile);
             // Skips the settings line (language and optional " tray" flag); it is not a shortcut.
             file.ReadLine();
@@ -176,12 +176,12 @@ namespace EasySetOwner {
                 // as "calc.exe"; a path without a backslash stays whole because LastIndexOf
                 // returns -1.
                 shortcutName = shortcutName.Remove(0, shortcutName.LastIndexOf(@"\") + 1);
-                comboBox1.Items.Add(shortcutName);
+                comboBoxShortcuts.Items.Add(shortcutName);
             }
             file.Close();
-            label3.Text = "";
+            labelPath.Text = "";
             // Selecting an entry overwrote the text box with a path, so it is reset to the owner.
-            textBox1.Text = Global.ownerChanger.getTrueOwner();
+            textBoxOwner.Text = Global.ownerChanger.getTrueOwner();
         }
 
         /// <summary>
@@ -204,7 +204,7 @@ namespace EasySetOwner {
             file.Close();
             // The check state is set while the handler is detached, so loading does not rewrite
             // the file.
-            textBox1.Text = Global.ownerChanger.getTrueOwner();
+            textBoxOwner.Text = Global.ownerChanger.getTrueOwner();
             generateListOfShortcuts();
             System.Windows.Forms.Cursor.Current = Cursors.Default;
         }
@@ -224,10 +224,10 @@ namespace EasySetOwner {
             }
             // Returns null past the end of the file, so Split would throw; callers pass only a
             // valid combo index.
-            String single = file.ReadLine();
+            String line = file.ReadLine();
             file.Close();
-            // Gives two fields (comment, path) or three when a numeric third field was saved.
-            return (single.Split('|'));
+            // Gives two fields (path, owner) or three when a numeric third field was saved.
+            return line.Split('|');
         }
 
         
@@ -237,7 +237,7 @@ namespace EasySetOwner {
         private void removeLink(int number) {
             // Does nothing but warn when nothing is selected; callers still rebuild the list
             // afterwards.
-            if (comboBox1.SelectedIndex > -1) {
+            if (comboBoxShortcuts.SelectedIndex > -1) {
                 number++;
                 // The file is moved to ".bak" first so that it can be read while the new file is
                 // written under the original name; if ".bak" already exists, File.Move throws.
@@ -314,11 +314,10 @@ namespace EasySetOwner {
         /// <summary>
         /// Удаляет выбранный ярлык
         /// </summary>
-        private void ClickOnOwnerApply(System.Object sender, System.EventArgs e) {
-            // Despite its name, this handler deletes the selected shortcut.
-            removeLink(comboBox1.SelectedIndex);
+        private void ClickOnShortcutDelete(System.Object sender, System.EventArgs e) {
+            removeLink(comboBoxShortcuts.SelectedIndex);
             generateListOfShortcuts();
-            textBox1.Text = Global.ownerChanger.getTrueOwner();
+            textBoxOwner.Text = Global.ownerChanger.getTrueOwner();
         }
 
         /// <summary>
@@ -342,13 +341,13 @@ namespace EasySetOwner {
             }
             generateListOfShortcuts();
             addForm.Dispose();
-            textBox1.Text = Global.ownerChanger.getTrueOwner();
+            textBoxOwner.Text = Global.ownerChanger.getTrueOwner();
         }
 
         /// <summary>
         /// Кнопка "Восстановить"
         /// </summary>
-        private void ClickOnResotreOwner(System.Object sender, System.EventArgs e) {
+        private void ClickOnRestoreOwner(System.Object sender, System.EventArgs e) {
             if(Global.ownerChanger.Restore() != true) {
                 MessageBox.Show(Global.languageStrings.stringArray[15]);
             }
@@ -360,8 +359,8 @@ namespace EasySetOwner {
         /// Кнопка "Запуск"
         /// </summary>
         private void ClickOnRunShortcut(System.Object sender, System.EventArgs e) {
-            if(comboBox1.SelectedIndex > -1) {
-                String[] currentLine = extractLinks(comboBox1.SelectedIndex);
+            if(comboBoxShortcuts.SelectedIndex > -1) {
+                String[] currentLine = extractLinks(comboBoxShortcuts.SelectedIndex);
                 // A two-field line has no numeric argument, so 0 is passed; otherwise the third
                 // field must parse as an int.
                 if(currentLine.Length == 2) {
@@ -381,7 +380,7 @@ namespace EasySetOwner {
         /// <summary>
         /// Закрытие главного окона
         /// </summary>
-        private void MainFrom_Closing(System.Object sender, System.ComponentModel.CancelEventArgs e) {
+        private void MainForm_Closing(System.Object sender, System.ComponentModel.CancelEventArgs e) {
             // The stored owner bytes are always written back on closing, even when no change was
             // made.
             if(Global.ownerChanger.Restore() != true) {
@@ -395,10 +394,10 @@ namespace EasySetOwner {
         private void changeSelect(Object sender, EventArgs e) {
             // Called whenever the index changes; Items.Clear in the rebuild can raise this with
             // -1, which selects no shortcut.
-            if (comboBox1.SelectedIndex > -1) {
-                string[] link = extractLinks(comboBox1.SelectedIndex);
-                label3.Text = link[0];
-                textBox1.Text = link[1];
+            if (comboBoxShortcuts.SelectedIndex > -1) {
+                string[] link = extractLinks(comboBoxShortcuts.SelectedIndex);
+                labelPath.Text = link[0];
+                textBoxOwner.Text = link[1];
             }
         }
 
@@ -415,9 +414,9 @@ namespace EasySetOwner {
         /// Показывает AddForm с информацией о выбранном ярлыке
         /// </summary>
         private void ClickOnShortcutEdit(System.Object sender, EventArgs e) {
-            if (comboBox1.SelectedIndex > -1) {
+            if (comboBoxShortcuts.SelectedIndex > -1) {
                 AddForm addForm = new AddForm();
-                string[] link = extractLinks(comboBox1.SelectedIndex);
+                string[] link = extractLinks(comboBoxShortcuts.SelectedIndex);
                 string[] addFormResult;
                 // Fills the edit form with the stored fields; a missing third field is shown as 0.
                 if (link.Length == 2) {
@@ -429,7 +428,7 @@ namespace EasySetOwner {
                 if (addFormResult[0].Length > 0 && addFormResult[1].Length > 0) {
                     // An edit is a remove followed by an append, so the edited entry moves to the
                     // end of the list.
-                    removeLink(comboBox1.SelectedIndex);
+                    removeLink(comboBoxShortcuts.SelectedIndex);
                     StreamWriter file = new StreamWriter(Global.configFile, true);
                     if (addFormResult[2] == "0") {
                         file.WriteLine(addFormResult[0] + "|" + addFormResult[1]);
@@ -443,7 +442,7 @@ namespace EasySetOwner {
             } else {
                 MessageBox.Show(Global.languageStrings.stringArray[17]);
             }
-            textBox1.Text = Global.ownerChanger.getTrueOwner();
+            textBoxOwner.Text = Global.ownerChanger.getTrueOwner();
         }
 
         #endregion event handler methods

@@ -54,8 +54,8 @@ namespace EasySetOwner.Tests
 				Ui.Run(() => { using (MainForm form = new MainForm()) form.ShowDialog(); },
 					Ui.On<MainForm>(form =>
 					{
-						Assert.StartsWith("Alex Sample", Field<TextBox>(form, "textBox1").Text);
-						Assert.Equal(new[] { "app.exe" }, Field<ComboBox>(form, "comboBox1").Items.Cast<string>());
+						Assert.StartsWith("Alex Sample", Field<TextBox>(form, "textBoxOwner").Text);
+						Assert.Equal(new[] { "app.exe" }, Field<ComboBox>(form, "comboBoxShortcuts").Items.Cast<string>());
 						Ui.Press(form, "Add");
 					}),
 					Ui.On<AddForm>(form =>
@@ -67,13 +67,13 @@ namespace EasySetOwner.Tests
 					Ui.On<MainForm>(form =>
 					{
 						Assert.Equal(@"\x\b.exe|Carol", ConfigLines()[2]);
-						Field<ComboBox>(form, "comboBox1").SelectedIndex = 0;
-						Assert.Equal("Bob Example", Field<TextBox>(form, "textBox1").Text);
+						Field<ComboBox>(form, "comboBoxShortcuts").SelectedIndex = 0;
+						Assert.Equal("Bob Example", Field<TextBox>(form, "textBoxOwner").Text);
 						Ui.Press(form, "Run");
 						Assert.Equal("Bob Example", device.Record()[0]);
 						// The list's rebuild on the device leaves no selection.
-						Field<ComboBox>(form, "comboBox1").SelectedIndex = -1;
-						Field<ComboBox>(form, "comboBox1").SelectedIndex = 1;
+						Field<ComboBox>(form, "comboBoxShortcuts").SelectedIndex = -1;
+						Field<ComboBox>(form, "comboBoxShortcuts").SelectedIndex = 1;
 						Ui.Press(form, "Edit");
 					}),
 					Ui.On<AddForm>(form =>
@@ -84,7 +84,7 @@ namespace EasySetOwner.Tests
 					Ui.On<MainForm>(form =>
 					{
 						Assert.Equal(@"\x\b.exe|Carol|3", ConfigLines()[2]);
-						Field<ComboBox>(form, "comboBox1").SelectedIndex = 0;
+						Field<ComboBox>(form, "comboBoxShortcuts").SelectedIndex = 0;
 						Ui.Press(form, "Delete");
 						Assert.Equal(new[] { "eng", @"\x\b.exe|Carol|3" }, ConfigLines());
 						Ui.Tap(Field<CheckBox>(form, "trayCheckBox"));
@@ -116,7 +116,7 @@ namespace EasySetOwner.Tests
 					Ui.Click("Settings"),
 					Ui.On<MainForm>(form =>
 					{
-						Field<ComboBox>(form, "comboBox1").SelectedIndex = 0;
+						Field<ComboBox>(form, "comboBoxShortcuts").SelectedIndex = 0;
 						Ui.Press(form, "Delete");
 						Ui.MenuClick(form, "Close");
 					}),
