@@ -125,16 +125,16 @@ namespace EasySetOwner {
                 Cursor.Current = Cursors.WaitCursor;
                 needShowOnClick = false;
                 if(Global.isInTray)
-                    notifyIcon.Click -= new System.EventHandler(this.NoVisibleForm_ShowMainForm);
-                MainForm MForm = new MainForm();
-                MForm.ShowDialog();
-                MForm.Dispose();
+                    notifyIcon.Click -= new System.EventHandler(this.NoVisibleForm_ShowMenu);
+                MainForm mainForm = new MainForm();
+                mainForm.ShowDialog();
+                mainForm.Dispose();
                 generateShortcutMenu();
                 if(Global.isInTray) {
-                    notifyIcon.Click += new System.EventHandler(this.NoVisibleForm_ShowMainForm);
+                    notifyIcon.Click += new System.EventHandler(this.NoVisibleForm_ShowMenu);
                     needShowOnClick = true;
                 } else {
-                    this.NoVisibleForm_ShowMainForm(sender,e);
+                    this.NoVisibleForm_ShowMenu(sender,e);
                 }
             });
 
@@ -143,10 +143,10 @@ namespace EasySetOwner {
             contextMenuItemAbout.Click += new EventHandler(delegate(Object sender, EventArgs e) {
                 needShowOnClick = false;
                 if(Global.isInTray)
-                    notifyIcon.Click -= new System.EventHandler(this.NoVisibleForm_ShowMainForm);
+                    notifyIcon.Click -= new System.EventHandler(this.NoVisibleForm_ShowMenu);
                 MessageBox.Show(Global.languageStrings.stringArray[18], Global.languageStrings.stringArray[9], MessageBoxButtons.OK, MessageBoxIcon.Information, MessageBoxDefaultButton.Button1);
                 if(Global.isInTray) {
-                    notifyIcon.Click += new System.EventHandler(this.NoVisibleForm_ShowMainForm);
+                    notifyIcon.Click += new System.EventHandler(this.NoVisibleForm_ShowMenu);
                     needShowOnClick = true;
                 } else {
                     Application.Exit();
@@ -179,7 +179,7 @@ namespace EasySetOwner {
 
             this.GotFocus += new EventHandler(delegate(Object o,EventArgs e) { 
                 if(needShowOnClick)
-                    NoVisibleForm_ShowMainForm(o, e);
+                    NoVisibleForm_ShowMenu(o, e);
             });
 
             this.Load += new EventHandler(delegate(Object o, EventArgs e) {
@@ -190,13 +190,13 @@ namespace EasySetOwner {
                 // Если необходимо сворачивать программу в трей - создаем объект NotifyIcon
                 if(Global.isInTray) {
                     notifyIcon = new NotifyIcon();
-                    notifyIcon.Click += new System.EventHandler(NoVisibleForm_ShowMainForm);
+                    notifyIcon.Click += new System.EventHandler(NoVisibleForm_ShowMenu);
                     IntPtr hIcon = WinCE.LoadImage(WinCE.GetModuleHandle(null), "#32512", IMAGE_ICON, 16, 16, 0);
                     notifyIcon.Add(hIcon);
                     // Set once Load has returned, so the focus that showing the form gives opens no menu.
                     this.BeginInvoke(new EventHandler(delegate { needShowOnClick = true; }));
                 } else {
-                    this.NoVisibleForm_ShowMainForm(null, null);
+                    this.NoVisibleForm_ShowMenu(null, null);
                 }
             });
 
@@ -214,7 +214,7 @@ namespace EasySetOwner {
 
         #region other methods
 
-        private void NoVisibleForm_ShowMainForm(Object sender, EventArgs e) { 
+        private void NoVisibleForm_ShowMenu(Object sender, EventArgs e) { 
             System.Drawing.Point p = new Point();
             // Places the menu near the bottom right of the working area, measured from the
             // screen's own edges.

@@ -52,8 +52,8 @@ namespace EasySetOwner
 			this.tree = new TreeView();
 			this.imgList = new ImageList();
 			MainMenu menu = new MainMenu();
-			MenuItem menuItem1 = new MenuItem();
-			MenuItem menuItem2 = new MenuItem();
+			MenuItem menuItemOK = new MenuItem();
+			MenuItem menuItemCancel = new MenuItem();
 
 			
 			this.tree.ImageList = this.imgList;
@@ -71,23 +71,23 @@ namespace EasySetOwner
 
 			this.imgList.ImageSize = new System.Drawing.Size(16, 16);
 				
-			menu.MenuItems.Add(menuItem1);
-			menu.MenuItems.Add(menuItem2);
-			menuItem1.Text = getI18nString("ok");
-			menuItem1.Click+=new EventHandler(menuItem1_Click);
-			menuItem2.Text = getI18nString("cancel");
-			menuItem2.Click+=new EventHandler(menuItem2_Click);
+			menu.MenuItems.Add(menuItemOK);
+			menu.MenuItems.Add(menuItemCancel);
+			menuItemOK.Text = getI18nString("ok");
+			menuItemOK.Click+=new EventHandler(menuItemOK_Click);
+			menuItemCancel.Text = getI18nString("cancel");
+			menuItemCancel.Click+=new EventHandler(menuItemCancel_Click);
 			
 
 			this.Controls.Add(this.tree);
 			this.Menu = menu;
 			this.Text = getI18nString("open");
 			this.Closing+=new System.ComponentModel.CancelEventHandler(OpenForm_Closing);
-			this.Load += new System.EventHandler(this.Form1_Load);
+			this.Load += new System.EventHandler(this.OpenForm_Load);
 		}
 
 		//////////////////////////////////////////////////
-		//// Event handelers
+		//// Event handlers
 		//////////////////////////////////////////////////
 
 		private void tree_AfterSelect(System.Object sender, System.Windows.Forms.TreeViewEventArgs e) {
@@ -174,7 +174,7 @@ namespace EasySetOwner
 		}
 
 		
-		private void Form1_Load(object sender, System.EventArgs e) 
+		private void OpenForm_Load(object sender, System.EventArgs e) 
 		{
 			tree.Width = this.ClientSize.Width;
 			tree.Height = this.ClientSize.Height;
@@ -227,12 +227,12 @@ namespace EasySetOwner
 		//////////////////////////////////////////////////
 
 		// Open the menu item, set the dialog result property value to OK.
-		private void menuItem1_Click(object sender, System.EventArgs e){
+		private void menuItemOK_Click(object sender, System.EventArgs e){
 			this.DialogResult = DialogResult.OK;
 		}
 		
 		// Close the menu item, set the dialog result property value to Cancel.
-		private void menuItem2_Click(object sender, System.EventArgs e){
+		private void menuItemCancel_Click(object sender, System.EventArgs e){
 			this.DialogResult = DialogResult.Cancel;
 		}
 	}

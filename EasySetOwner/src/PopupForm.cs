@@ -76,32 +76,32 @@ namespace EasySetOwner
 	
 			this.contextMenu.MenuItems.Add(this.menuItemChangeOwner);
 			
-			MenuItem menuItem1 = new MenuItem();
-			menuItem1.Text = "-";
+			MenuItem separatorSettings = new MenuItem();
+			separatorSettings.Text = "-";
 		
-			this.contextMenu.MenuItems.Add(menuItem1);
+			this.contextMenu.MenuItems.Add(separatorSettings);
 		
 			MenuItem menuSettings = new MenuItem();
 			menuSettings.Text = getI18nString("Settings");
 			menuSettings.Click += new EventHandler(menuItemSettings_Click);
 			this.contextMenu.MenuItems.Add(menuSettings);		
 
-			MenuItem menuItem2 = new MenuItem();
-			menuItem2.Text = "-";		
+			MenuItem separatorExit = new MenuItem();
+			separatorExit.Text = "-";		
 		
-			this.contextMenu.MenuItems.Add(menuItem2);
+			this.contextMenu.MenuItems.Add(separatorExit);
 			
-			MenuItem menuItem3 = new MenuItem();
-			menuItem3.Text = getI18nString("Exit");
-			menuItem3.Click += new EventHandler(menuItemExit_Click);
-			this.contextMenu.MenuItems.Add(menuItem3);		
+			MenuItem menuItemExit = new MenuItem();
+			menuItemExit.Text = getI18nString("Exit");
+			menuItemExit.Click += new EventHandler(menuItemExit_Click);
+			this.contextMenu.MenuItems.Add(menuItemExit);		
 			
 			this.FormBorderStyle = FormBorderStyle.None;
 			this.Text = "EasySetOwner";
-			this.Load += new EventHandler(NoVisibleForm_Load);
+			this.Load += new EventHandler(PopupForm_Load);
 			this.Closing += new System.ComponentModel.CancelEventHandler(PopupForm_Closing);
 			this.GotFocus += new EventHandler(PopupForm_GotFocus);
-			this.Activated += new EventHandler(NoVisibleForm_Activated);
+			this.Activated += new EventHandler(PopupForm_Activated);
 		}
 
 		private void PopupForm_GotFocus(object sender, EventArgs e)
@@ -115,9 +115,9 @@ namespace EasySetOwner
 			e.Cancel = !exitPicked;
 		}
 
-		private void NoVisibleForm_Load(object sender, EventArgs e)
+		private void PopupForm_Load(object sender, EventArgs e)
 		{
-			Logger.getInstance().add("NoVisibleForm_Load");
+			Logger.getInstance().add("PopupForm_Load");
 			if(this.justRun){
 				// Hides the form on its first load, once Load has returned, leaving only the menu visible.
 				this.justRun = false;
@@ -125,9 +125,9 @@ namespace EasySetOwner
 			}
 		}
 
-		private void NoVisibleForm_Activated(object sender, System.EventArgs e)
+		private void PopupForm_Activated(object sender, System.EventArgs e)
 		{
-			Logger.getInstance().add("NoVisibleForm_Activated");
+			Logger.getInstance().add("PopupForm_Activated");
 			// Load has already cleared justRun, so after Load each activation reopens the menu.
 			if(this.justRun == false || Global.config.IsInTray==false)
 			{
@@ -202,7 +202,7 @@ namespace EasySetOwner
 				{
 					mi = new MenuItem();
 					mi.Text = ownerBean.ToString();
-					mi.Click += new System.EventHandler(cnangeOwner_Click);
+					mi.Click += new System.EventHandler(changeOwner_Click);
 					menuItemChangeOwner.MenuItems.Add(mi);
 				}
 			}
@@ -238,7 +238,7 @@ namespace EasySetOwner
 		
 	
 		/// <summary>
-		/// Static so the static cnangeOwner_Click can reach the list; initMenu replaces both lists.
+		/// Static so the static changeOwner_Click can reach the list; initMenu replaces both lists.
 		/// </summary>
 		static ArrayList listOwners;
 		static ArrayList listPrograms;
@@ -256,7 +256,7 @@ namespace EasySetOwner
 			}				
 		}
 		
-		private static void cnangeOwner_Click(object sender, EventArgs e)
+		private static void changeOwner_Click(object sender, EventArgs e)
 		{
 			int index = ((MenuItem)sender).Parent.MenuItems.IndexOf((MenuItem)sender);
 			// The result of setOwner is ignored here.

@@ -46,7 +46,7 @@ namespace EasySetOwner
 			System.Windows.Forms.Button btnOK = new Button();
 			btnOK.Location = new Point(32,72);
 			btnOK.Text = "OK";
-			btnOK.Click +=new EventHandler(button1_Click);
+			btnOK.Click +=new EventHandler(btnOK_Click);
 			
 			
 			this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.None;
@@ -76,15 +76,15 @@ namespace EasySetOwner
 
 			FileInfo fi;
 
-			foreach (string language in languages)
+			foreach (string file in languages)
 			{
-				fi = new FileInfo(language);
+				fi = new FileInfo(file);
 
 				comboBox.Items.Add(fi.Name.Replace(".lng", ""));
 			}
 		}
 
-		private void button1_Click(object sender, EventArgs e)
+		private void btnOK_Click(object sender, EventArgs e)
 		{
 			// OK closes the dialog only after a language has been picked; until then it stays
 			// open, and the borderless form has no other close button.

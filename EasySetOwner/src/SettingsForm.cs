@@ -26,7 +26,7 @@ namespace EasySetOwner
         ComboBox comboBoxOwners;
         ComboBox comboBoxPrograms;
         ComboBox comboBoxOwners4Program;
-        CheckBox checkBox1;
+        CheckBox checkBoxTray;
         CheckBox checkBoxLog;
         TextBox textBox_currentOwner;
         TextBox textBox_ownerName;
@@ -60,15 +60,15 @@ namespace EasySetOwner
             Assembly asm = Assembly.GetExecutingAssembly();
             Stream s;
 
-            TabControl tControl = new TabControl();
-            tControl.Size = ClientSize;
-            tControl.Height = 270;
-            tControl.SelectedIndex = 0;
+            TabControl tabControl = new TabControl();
+            tabControl.Size = ClientSize;
+            tabControl.Height = 270;
+            tabControl.SelectedIndex = 0;
 
             //Global setupTab
             TabPage setupTab = new TabPage();
             setupTab.Text = getI18nString("Tab.Global");
-            tControl.Controls.Add(setupTab);
+            tabControl.Controls.Add(setupTab);
 
             textBoxStartupOwner = new TextBox();
             textBoxStartupOwner.Location = new Point(8, 32);
@@ -77,19 +77,19 @@ namespace EasySetOwner
             textBoxStartupOwner.Size = new Size(110, 21);
             setupTab.Controls.Add(textBoxStartupOwner);
 
-            Control buttonRestore = new Button();
-            buttonRestore.Location = new Point(8, 56);
-            buttonRestore.Size = new Size(224, 20);
-            buttonRestore.Text = getI18nString("Restore");
-            buttonRestore.Click += new EventHandler(restoreButton_Click);
-            setupTab.Controls.Add(buttonRestore);
+            Button button = new Button();
+            button.Location = new Point(8, 56);
+            button.Size = new Size(224, 20);
+            button.Text = getI18nString("Restore");
+            button.Click += new EventHandler(restoreButton_Click);
+            setupTab.Controls.Add(button);
             
-            checkBox1 = new CheckBox();
-            checkBox1.Location = new Point(8, 100);
-            checkBox1.Size = new Size(20, 20);
-            checkBox1.Checked = Global.config.IsInTray;
-            checkBox1.CheckStateChanged += new EventHandler(checkBox1_CheckStateChanged);
-            setupTab.Controls.Add(checkBox1);
+            checkBoxTray = new CheckBox();
+            checkBoxTray.Location = new Point(8, 100);
+            checkBoxTray.Size = new Size(20, 20);
+            checkBoxTray.Checked = Global.config.IsInTray;
+            checkBoxTray.CheckStateChanged += new EventHandler(checkBoxTray_CheckStateChanged);
+            setupTab.Controls.Add(checkBoxTray);
 
             checkBoxLog = new CheckBox();
             checkBoxLog.Location = new Point(8, 130);
@@ -115,14 +115,14 @@ namespace EasySetOwner
 			using(Graphics g = Graphics.FromImage(pictureBoxTabGlobal.Image)){
 				g.DrawString(getI18nString("StartupOwnerName"), textFont, textBrush, textBoxStartupOwner.Left, textBoxStartupOwner.Top-15);
 		        g.DrawString(getI18nString("CurrentOwner"), textFont, textBrush, textBox_currentOwner.Left, textBox_currentOwner.Top - 15);
-			    g.DrawString(getI18nString("AddIconToTray"), textFont, textBrush, checkBox1.Left+checkBox1.Width, checkBox1.Top);
+			    g.DrawString(getI18nString("AddIconToTray"), textFont, textBrush, checkBoxTray.Left+checkBoxTray.Width, checkBoxTray.Top);
 				g.DrawString(getI18nString("DoLog"), textFont, textBrush, checkBoxLog.Left+checkBoxLog.Width, checkBoxLog.Top);			
 			}
 
             //owner tab
             setupTab = new TabPage();
             setupTab.Text = getI18nString("Tab.Owners");
-            tControl.Controls.Add(setupTab);
+            tabControl.Controls.Add(setupTab);
 
             comboBoxOwners = new ComboBox();
             comboBoxOwners.Location = new Point(8, 21);
@@ -130,27 +130,27 @@ namespace EasySetOwner
             comboBoxOwners.SelectedIndexChanged += new EventHandler(comboBoxOwners_SelectedIndexChanged);
             setupTab.Controls.Add(comboBoxOwners);
 
-            buttonRestore = new Button();
-            buttonRestore.Location = new Point(8, 220);
-            buttonRestore.Width = 112;
-            buttonRestore.Text = getI18nString("Delete");
-            buttonRestore.Click += new EventHandler(deleteButtonClick);
-            setupTab.Controls.Add(buttonRestore);
+            button = new Button();
+            button.Location = new Point(8, 220);
+            button.Width = 112;
+            button.Text = getI18nString("Delete");
+            button.Click += new EventHandler(deleteButtonClick);
+            setupTab.Controls.Add(button);
 
-            buttonRestore = new Button();
-            buttonRestore.Location = new Point(120, 220);
-            buttonRestore.Width = 112;
-            buttonRestore.Text = getI18nString("Save");
-            buttonRestore.Click += new EventHandler(saveButton_Click);
-            setupTab.Controls.Add(buttonRestore);
+            button = new Button();
+            button.Location = new Point(120, 220);
+            button.Width = 112;
+            button.Text = getI18nString("Save");
+            button.Click += new EventHandler(saveButton_Click);
+            setupTab.Controls.Add(button);
 
-            buttonRestore = new Button();
-            buttonRestore.Location = new Point(8, 220);
-            buttonRestore.Width = 224;
-            buttonRestore.Text = getI18nString("Add");
-            buttonRestore.Click += new EventHandler(addButton_Click);
-            setupTab.Controls.Add(buttonRestore);
-            addOwnerButton = (Button)buttonRestore;
+            button = new Button();
+            button.Location = new Point(8, 220);
+            button.Width = 224;
+            button.Text = getI18nString("Add");
+            button.Click += new EventHandler(addButton_Click);
+            setupTab.Controls.Add(button);
+            addOwnerButton = button;
             addOwnerButton.BringToFront();
 
             textBox_ownerName = new TextBox();
@@ -198,7 +198,7 @@ namespace EasySetOwner
             //Programs tab
             setupTab = new TabPage();
             setupTab.Text = getI18nString("Tab.Programs");
-            tControl.Controls.Add(setupTab);
+            tabControl.Controls.Add(setupTab);
 
             comboBoxPrograms = new ComboBox();
             comboBoxPrograms.Location = new Point(8, 21);
@@ -206,27 +206,27 @@ namespace EasySetOwner
             comboBoxPrograms.SelectedIndexChanged += new EventHandler(comboBoxPrograms_SelectedIndexChanged);
             setupTab.Controls.Add(comboBoxPrograms);
             
-            buttonRestore = new Button();
-            buttonRestore.Location = new Point(8, 220);
-            buttonRestore.Width = 112;
-            buttonRestore.Text = getI18nString("Delete");
-            buttonRestore.Click += new EventHandler(deleteProgramButtonClick);
-            setupTab.Controls.Add(buttonRestore);
+            button = new Button();
+            button.Location = new Point(8, 220);
+            button.Width = 112;
+            button.Text = getI18nString("Delete");
+            button.Click += new EventHandler(deleteProgramButtonClick);
+            setupTab.Controls.Add(button);
 
-            buttonRestore = new Button();
-            buttonRestore.Location = new Point(120, 220);
-            buttonRestore.Width = 112;
-            buttonRestore.Text = getI18nString("Save");
-            buttonRestore.Click += new EventHandler(saveProgramButtonClick);
-            setupTab.Controls.Add(buttonRestore);
+            button = new Button();
+            button.Location = new Point(120, 220);
+            button.Width = 112;
+            button.Text = getI18nString("Save");
+            button.Click += new EventHandler(saveProgramButtonClick);
+            setupTab.Controls.Add(button);
 
-            buttonRestore = new Button();
-            buttonRestore.Location = new Point(8, 220);
-            buttonRestore.Width = 224;
-            buttonRestore.Text = getI18nString("Add");
-            buttonRestore.Click += new EventHandler(addProgramButtonClick);
-            setupTab.Controls.Add(buttonRestore);
-            addProgramButton = (Button)buttonRestore;
+            button = new Button();
+            button.Location = new Point(8, 220);
+            button.Width = 224;
+            button.Text = getI18nString("Add");
+            button.Click += new EventHandler(addProgramButtonClick);
+            setupTab.Controls.Add(button);
+            addProgramButton = button;
             addProgramButton.BringToFront();
 
             textBox_path = new TextBox();
@@ -235,12 +235,12 @@ namespace EasySetOwner
             textBox_path.Text = "";
             setupTab.Controls.Add(textBox_path);
 
-            buttonRestore = new Button();
-            buttonRestore.Location = new Point(208, 70);
-            buttonRestore.Size = new Size(24, 20);
-            buttonRestore.Text = "...";
-            buttonRestore.Click += new EventHandler(buttonChoose_Click);
-            setupTab.Controls.Add(buttonRestore);
+            button = new Button();
+            button.Location = new Point(208, 70);
+            button.Size = new Size(24, 20);
+            button.Text = "...";
+            button.Click += new EventHandler(buttonChoose_Click);
+            setupTab.Controls.Add(button);
 
             comboBoxOwners4Program = new ComboBox();
             comboBoxOwners4Program.Location = new Point(8, 110);
@@ -292,13 +292,13 @@ namespace EasySetOwner
             mi.Click += new EventHandler(menuItemAbout_Click);
             menu.MenuItems.Add(mi);
 
-            this.Controls.Add(tControl);
+            this.Controls.Add(tabControl);
 			this.Menu = menu;
 			
 			this.FormBorderStyle = FormBorderStyle.FixedDialog;
 			this.Text = getI18nString("FormName");
-			this.Closing += new System.ComponentModel.CancelEventHandler(Form1_Closing);
-			this.Load += new System.EventHandler(Form1_Load);
+			this.Closing += new System.ComponentModel.CancelEventHandler(SettingsForm_Closing);
+			this.Load += new System.EventHandler(SettingsForm_Load);
 		}
 
         /// <summary>
@@ -468,7 +468,7 @@ namespace EasySetOwner
             Logger.getInstance().add("Init comboboxes finish");
         }
         
-		private void Form1_Load(object sender, EventArgs e)
+		private void SettingsForm_Load(object sender, EventArgs e)
 		{
             // Also called by restoreButton_Click to refresh the names and lists.
             textBoxStartupOwner.Text = OwnerChangeService.getInstance().getStartupOwner().Name;
@@ -546,7 +546,7 @@ namespace EasySetOwner
 			addProgramButton.BringToFront();
 		}
 		
-        private void Form1_Closing(object sender, CancelEventArgs e)
+        private void SettingsForm_Closing(object sender, CancelEventArgs e)
 		{			
 		}
 
@@ -555,10 +555,10 @@ namespace EasySetOwner
 			if (!OwnerChangeService.getInstance().restoreStartupOwner())
 				MessageBox.Show(getI18nString("CannotRestoreOwner"));
 
-			this.Form1_Load(null, null);
+			this.SettingsForm_Load(null, null);
 		}
 
-		private void checkBox1_CheckStateChanged(object sender, EventArgs e)
+		private void checkBoxTray_CheckStateChanged(object sender, EventArgs e)
 		{
 			// Changes are saved only while the form is shown.
 			if (this.Visible) {
@@ -568,7 +568,7 @@ namespace EasySetOwner
 				// from it.
 				saveShownConfig();
 				Enabled = true;	
-				if (checkBox1.Checked != Global.config.IsInTray)
+				if (checkBoxTray.Checked != Global.config.IsInTray)
 					MessageBox.Show(getI18nString("RestartProgram"));
 			}
 		}
@@ -580,7 +580,7 @@ namespace EasySetOwner
 		{
 			ConfigBean cb = new ConfigBean();
 			cb.Language = Global.config.Language;
-			cb.IsInTray = checkBox1.Checked;
+			cb.IsInTray = checkBoxTray.Checked;
 			cb.LogOn = Global.config.LogOn;
 			XMLModel.getInstance().saveConfig(cb);
 		}
@@ -592,13 +592,13 @@ namespace EasySetOwner
 			OpenForm openForm = new OpenForm(new String[] { "exe", "lnk" }, false);
 			if (DialogResult.OK == openForm.ShowDialog())
 			{
-				string lnkFile = openForm.filePath();
+				string fileName = openForm.filePath();
 				// The extension check is case-insensitive. A name without a dot is compared whole.
-				if (lnkFile.Substring(lnkFile.LastIndexOf('.') + 1).ToLower().Equals("lnk"))
+				if (fileName.Substring(fileName.LastIndexOf('.') + 1).ToLower().Equals("lnk"))
 				{
 					// The buffer length matches the 256 passed to the call.
 					string sPath = new String('\x0000', 256);
-					WinCE.SHGetShortcutTarget(lnkFile, sPath, 256);
+					WinCE.SHGetShortcutTarget(fileName, sPath, 256);
 					// Drops anything after a three-letter extension, such as trailing NULs.
 					// Example: for "\Windows\app.exe" padded to 256, the dot is at 12, so 256 - 12
 					// > 4 and the path is cut to 16 chars.
@@ -609,7 +609,7 @@ namespace EasySetOwner
 					else
 						textBox_path.Text = sPath;
 				} else
-					textBox_path.Text = lnkFile;
+					textBox_path.Text = fileName;
 			}
 			// Disposed whether or not a file was chosen.
 			openForm.Dispose();

@@ -46,7 +46,7 @@ namespace EasySetOwner.Tests
 						Assert.Equal(Device.Alex, device.Record());
 						Ui.Tap(Field<CheckBox>(form, "checkBoxLog"));
 						Assert.False(Global.config.LogOn);
-						Ui.Tap(Field<CheckBox>(form, "checkBox1"));
+						Ui.Tap(Field<CheckBox>(form, "checkBoxTray"));
 					}),
 					Ui.Message("Restart the program to apply this setting"),
 					Ui.On<SettingsForm>(form =>
