@@ -64,13 +64,13 @@ namespace EasySetOwner
 				{
 					str[j] = "";
 					int offset = offsets[j];
-					int len1=int.MaxValue;
-					while(len1>0)
+					int charCode=int.MaxValue;
+					while(charCode>0)
 					{				
 						// Each character is two bytes, low byte first: 0x41,0x00 gives 65 ('A');
 						// the loop stops after a zero character.
-						len1 = (int)Buff[offset+1]*256 + (int)Buff[offset];
-						str[j]+= (char)len1;
+						charCode = Buff[offset+1]*256 + Buff[offset];
+						str[j]+= (char)charCode;
 						offset+=2;
 					}
 					// Removes the trailing zero character that ended the loop.

@@ -16,7 +16,7 @@ namespace EasySetOwner
 		/// Хранит информацию о Owner однако это не истинная информацию из-за 
 		/// особенностей работы с реестром.
 		/// </summary>
-		private Byte[] autentificationData;
+		private Byte[] ownerData;
 		
 		/// <summary>
 		/// Хранит истинную информацию о Owner
@@ -30,19 +30,19 @@ namespace EasySetOwner
 		/// Истинный Owner
 		/// </returns>
 		private String FindTrueOwner() {
-			uint owner = 0;
+			uint keyHandle = 0;
             // When opening fails, the saved bytes stay null and Restore and SetOwner cannot work.
-            if (WinCE.RegOpenKeyEx(HKEY_CURRENT_USER, "ControlPanel\\Owner", 0, 0, out owner) == ERROR_SUCCESS) {
+            if (WinCE.RegOpenKeyEx(HKEY_CURRENT_USER, "ControlPanel\\Owner", 0, 0, out keyHandle) == ERROR_SUCCESS) {
 				UInt32 type = REG_BINARY;
-        		Byte[] bone = new Byte[1000];
+        		Byte[] buffer = new Byte[1000];
                 UInt32 count = 1000;
                 // Reads at most 1000 bytes; count then holds the actual length, and only that many
                 // bytes are kept.
-                WinCE.RegQueryValueEx(owner, "Owner", null, out type, bone, ref count);
-                WinCE.RegCloseKey(owner);
-        		autentificationData = new Byte[count];
+                WinCE.RegQueryValueEx(keyHandle, "Owner", null, out type, buffer, ref count);
+                WinCE.RegCloseKey(keyHandle);
+        		ownerData = new Byte[count];
                 for (int i = 0; i < (int)count; i++) {
-                	autentificationData[i] = bone[i];
+                	ownerData[i] = buffer[i];
                 }
                 trueOwner = "";
                 int x = Int32.MaxValue;
@@ -50,7 +50,7 @@ namespace EasySetOwner
                 // Decodes UTF-16 little-endian characters up to the first zero character; the
                 // terminating null is also appended to trueOwner.
                 while (x > 0) {
-                    x = (int)bone[i2+1]*256 + bone[i2];
+                    x = buffer[i2+1]*256 + buffer[i2];
                     trueOwner += (char)x;
                     i2+=2;
                 }
@@ -88,11 +88,11 @@ namespace EasySetOwner
         /// false - если случилась при запси в реестр ошибка
         /// </returns>
         public Boolean SetOwner(String ownerName) {
-            uint owner;
-            WinCE.RegOpenKeyEx(HKEY_CURRENT_USER, "ControlPanel\\Owner", 0, 0, out owner);
+            uint keyHandle;
+            WinCE.RegOpenKeyEx(HKEY_CURRENT_USER, "ControlPanel\\Owner", 0, 0, out keyHandle);
             // The new value keeps the original length, so any bytes after the name field are
             // preserved.
-            Byte[] bones = new Byte[autentificationData.Length];
+            Byte[] newData = new Byte[ownerData.Length];
             int k = 0;
             // каждый символ строки заносим в массив двумя байтами:
             // сначало младший байт z = x - (y * 256), потом старший y = x / 256
@@ -103,38 +103,38 @@ namespace EasySetOwner
                 x = ownerName[i];
                 Byte y = (Byte)(x/256);
                 Byte z = (Byte)(x-y*256);
-                bones[k] = z;
-                bones[k+1] = y;
+                newData[k] = z;
+                newData[k+1] = y;
                 k+=2;
             }
             // заполняем нулями до 68 байта
             for (int i = k; i < 68; i++) {
-                bones[i] = 0;
+                newData[i] = 0;
             }
             // доботываем остальные байты
-            for (int i = 68; i < autentificationData.Length; i++) {
-                bones[i] = autentificationData[i];
+            for (int i = 68; i < ownerData.Length; i++) {
+                newData[i] = ownerData[i];
             }
             // заносим строку в реестр
-            int status = WinCE.RegSetValueEx(owner, "Owner", 0, REG_BINARY, bones, (UInt32)bones.Length);
+            int status = WinCE.RegSetValueEx(keyHandle, "Owner", 0, REG_BINARY, newData, (UInt32)newData.Length);
             if (status != ERROR_SUCCESS) {
-                WinCE.RegCloseKey(owner);
+                WinCE.RegCloseKey(keyHandle);
                 return false;
             }
-            WinCE.RegCloseKey(owner);
+            WinCE.RegCloseKey(keyHandle);
             return true;
 		}
 		
         //восстанавливает настоящего Owner
         public Boolean Restore() {
-            uint owner;
-            WinCE.RegOpenKeyEx(HKEY_CURRENT_USER, "ControlPanel\\Owner", 0, 0, out owner);
+            uint keyHandle;
+            WinCE.RegOpenKeyEx(HKEY_CURRENT_USER, "ControlPanel\\Owner", 0, 0, out keyHandle);
             // On failure the key is closed and false is returned.
-            if (WinCE.RegSetValueEx(owner, "Owner", 0, REG_BINARY, autentificationData, (UInt32)autentificationData.Length) != ERROR_SUCCESS) {
-                WinCE.RegCloseKey(owner);
+            if (WinCE.RegSetValueEx(keyHandle, "Owner", 0, REG_BINARY, ownerData, (UInt32)ownerData.Length) != ERROR_SUCCESS) {
+                WinCE.RegCloseKey(keyHandle);
                 return false;
             }
-            WinCE.RegCloseKey(owner);
+            WinCE.RegCloseKey(keyHandle);
             // Rereads the value so that getTrueOwner reflects what is now stored.
             FindTrueOwner();
             return true;

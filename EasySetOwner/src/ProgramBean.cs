@@ -18,9 +18,7 @@ namespace EasySetOwner
 		{
 			// Menu caption is the file name with ".exe" removed, for example "\Windows\calc.exe"
 			// gives "calc"; ".EXE" in capitals stays.
-			string tmp = path2exe.Remove(0, path2exe.LastIndexOf('\\')+1);
-			tmp = tmp.Replace(".exe", "");
-			return tmp;
+			return path2exe.Remove(0, path2exe.LastIndexOf('\\')+1).Replace(".exe", "");
 		}
 
 		public string Path2exe

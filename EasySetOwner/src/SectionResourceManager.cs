@@ -12,7 +12,7 @@ namespace EasySetOwner
 
 		public static Hashtable LoadStringsFromSection(string sectionName)
 		{
-			// For Language "English" this reads "<app folder>\Languages\English.lng".
+			// For Language "eng" this reads "<app folder>\Languages\eng.lng".
 			string pathToLng = Global.applicationPath + @"\Languages\" + Global.config.Language + ".lng";
 			
 			if(File.Exists(pathToLng))

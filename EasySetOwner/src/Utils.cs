@@ -13,12 +13,12 @@ namespace EasySetOwner
             
         }
         // One generator for every call, so ids made within one clock tick still differ.
-        private static Random r = new Random();
+        private static Random random = new Random();
 
         public static string generateRandomUID()
         {
             byte[] b = new byte[12];
-            r.NextBytes(b);
+            random.NextBytes(b);
             // 12 bytes always encode to exactly 16 Base64 characters, with no '=' padding.
             return Convert.ToBase64String(b, 0, b.Length);
 

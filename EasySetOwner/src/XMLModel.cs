@@ -22,7 +22,7 @@ namespace EasySetOwner
                                         System.Reflection.BindingFlags.Instance |
                                         System.Reflection.BindingFlags.DeclaredOnly;
 
-        private static readonly string uidFireld = "uid";
+        private static readonly string uidField = "uid";
 
 
         /// <summary>
@@ -64,17 +64,17 @@ namespace EasySetOwner
         {
             FieldInfo[] objFieldInfos = o.GetType().GetFields(fieldFlags);
             xmlNode.RemoveAll();
-            object valueO;
+            object value;
             foreach (FieldInfo fieldInfo in objFieldInfos)
             {
-                valueO = fieldInfo.GetValue(o);
-                if (valueO != null && valueO.ToString().Length > 0)
+                value = fieldInfo.GetValue(o);
+                if (value != null && value.ToString().Length > 0)
                 {
-                    xmlNode.AppendChild(xmlNode.OwnerDocument.CreateElement(fieldInfo.Name)).InnerText = valueO.ToString();
+                    xmlNode.AppendChild(xmlNode.OwnerDocument.CreateElement(fieldInfo.Name)).InnerText = value.ToString();
                 }
-                else if (fieldInfo.Name.Equals(uidFireld))//Create uid
+                else if (fieldInfo.Name.Equals(uidField))//Create uid
                 {
-                    xmlNode.AppendChild(xmlNode.OwnerDocument.CreateElement(uidFireld)).InnerText = Utils.generateRandomUID();
+                    xmlNode.AppendChild(xmlNode.OwnerDocument.CreateElement(uidField)).InnerText = Utils.generateRandomUID();
                 }
             }
         }
@@ -93,9 +93,9 @@ namespace EasySetOwner
             XmlNodeList xmlOwnerNodeList = xmlOwners.DocumentElement.ChildNodes;
             foreach (XmlNode node in xmlOwnerNodeList)
             {
-                // Each record is expected to have a uid element; node[uidFireld] is null for one
+                // Each record is expected to have a uid element; node[uidField] is null for one
                 // without it.
-                if (node[uidFireld].InnerText.Equals(ownerBean.Uid))
+                if (node[uidField].InnerText.Equals(ownerBean.Uid))
                 {
                     node.ParentNode.RemoveChild(node);
                     // Only the first matching record is removed. Breaking here also stops
@@ -114,7 +114,7 @@ namespace EasySetOwner
             XmlNodeList xmlOwnerNodeList = xmlOwners.DocumentElement.ChildNodes;
             foreach (XmlNode node in xmlOwnerNodeList)
             {
-                if (node[uidFireld].InnerText.Equals(ownerBean.Uid))
+                if (node[uidField].InnerText.Equals(ownerBean.Uid))
                 {
                     updateXMLNode(node, ownerBean);
                     break;
@@ -143,7 +143,7 @@ namespace EasySetOwner
             XmlNodeList xmlOwnerNodeList = xmlOwners.DocumentElement.ChildNodes;
             foreach (XmlNode node in xmlOwnerNodeList)
             {
-                if (node[uidFireld].InnerText.Equals(uid))
+                if (node[uidField].InnerText.Equals(uid))
                 {
                     ownerBean = fillOwnerFromNode(node);
                     break;
@@ -216,7 +216,7 @@ namespace EasySetOwner
             XmlNodeList xmlNodeProgramList = xmlPrograms.DocumentElement.ChildNodes;
             foreach (XmlNode node in xmlNodeProgramList)
             {
-                if (node[uidFireld].InnerText.Equals(programBean.Uid))
+                if (node[uidField].InnerText.Equals(programBean.Uid))
                 {
                     node.ParentNode.RemoveChild(node);
                     break;
@@ -230,7 +230,7 @@ namespace EasySetOwner
             XmlNodeList xmlNodeProgramList = xmlPrograms.DocumentElement.ChildNodes;
             foreach (XmlNode node in xmlNodeProgramList)
             {
-                if (node[uidFireld].InnerText.Equals(programBean.Uid))
+                if (node[uidField].InnerText.Equals(programBean.Uid))
                 {
                     updateXMLNode(node, programBean);
                     break;
@@ -248,7 +248,7 @@ namespace EasySetOwner
             XmlNodeList xmlNodeProgramList = xmlPrograms.DocumentElement.ChildNodes;
             foreach (XmlNode node in xmlNodeProgramList)
             {
-                if (node[uidFireld].InnerText.Equals(uid))
+                if (node[uidField].InnerText.Equals(uid))
                 {
                     programBean = fillProgramFromNode(node);
                     break;
@@ -312,7 +312,7 @@ namespace EasySetOwner
             tempXML.XmlResolver = null;
             tempXML.Load(configXMLFileName);
             ConfigBean bean = new ConfigBean();
-            fillObjectFromXMLNode((tempXML.DocumentElement), bean);
+            fillObjectFromXMLNode(tempXML.DocumentElement, bean);
             Logger.getInstance().add("Load config XML file...finish");
             return bean;
         }

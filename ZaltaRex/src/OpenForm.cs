@@ -160,8 +160,7 @@ namespace ZaltaRex
 						{
 							tw.BeginUpdate();
 							tw.SelectedNode.Checked = true;
-							TreeNode tn = new TreeNode();
-							tn = tw.SelectedNode;
+							TreeNode tn = tw.SelectedNode;
 							string[] subdir;
 							string[] filenames;
 							try
@@ -340,8 +339,7 @@ namespace ZaltaRex
 
 		private TreeNode GetNode(String path)
 		{
-			string[] dirs = null;
-			dirs = path.Split(new char[]{'\\'});
+			string[] dirs = path.Split(new char[]{'\\'});
 			// Path "\\a\\b" splits to "", "a", "b"; index 0 is the empty root part, so the walk
 			// starts at 1. Returns null once a part has no matching child.
 			TreeNode curNode = tw.Nodes[0];
